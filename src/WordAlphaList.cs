@@ -559,6 +559,27 @@ public class Wordlist
 }
 #endregion
 #region Word
+public enum WordHeader
+{
+    Number,
+    QuizAnswer,
+    Alpha,
+    FHook,
+    FInner,
+    Word,
+    BInner,
+    BHook,
+    Order,
+    Seen,
+    Right,
+    Wrong,
+    Rank,
+    Score,
+    Last,
+    Def,
+    Tags
+}
+
 public class Word
 {
     public string word;

@@ -632,7 +632,7 @@ public class WordCrow : MonoBehaviour
         yield return null;
     }
 
-    public IEnumerator FindWordsCRT(WordDB db, List<Word> searchResults, List<SearchFilterGroup> groups)
+    public IEnumerator FindWordsCRT(WordDB db, List<Word> searchResults, List<SearchFilterGroup> groups = null)
     {
         List<Word> resultsList = searchResults;
         resultsList.Clear();

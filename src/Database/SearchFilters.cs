@@ -130,3 +130,48 @@ public class SearchFilter
         }
     }
 } //one word filter
+
+public enum SearchFilterCommand
+{
+    Anagram,
+    Subanagram,
+    Pattern,
+    Contains,
+    FrontHook,
+    BackHook,
+    FrontInner,
+    BackInner,
+    Last,
+    Definition,
+    Order,
+    Length,
+    Value,
+    NumAnagrams,
+    Vowels,
+    Consonants,
+    LightConsonants,
+    HeavyConsonants,
+    Seen,
+    Right,
+    Wrong,
+    Score,
+    Rank,
+    Tag,
+    FrontToBack,
+    FrontSubset,
+    BackToFront,
+    BackSubset,
+    Alphagram,
+    Wordlist = Anagram,
+    Hooks = Order
+}
+
+public enum SearchFilterOperator
+{
+    Less,
+    LessEqual,
+    MoreEqual,
+    Equal,
+    Range,
+    More
+}

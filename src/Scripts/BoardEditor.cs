@@ -570,3 +570,9 @@ public class BoardSquareInfo {
         }
     }
 }
+
+public enum BoardSquareType {
+    Plain,
+    MultiplyLetter,
+    MultiplyWord
+}
