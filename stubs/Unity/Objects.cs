@@ -118,7 +118,16 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         private bool active = true;
 
-        public GameObject(string name) : this(name, false, true) { }
+        public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0, true)
+        {
+            foreach (Type type in components)
+            {
+                if (!typeof(Transform).IsAssignableFrom(type))
+                {
+                    AddExisting((Component)Activator.CreateInstance(type, true));
+                }
+            }
+        }
 
         internal GameObject(string name, bool rect, bool inScene)
         {
@@ -188,6 +197,16 @@ namespace UnityEngine
                 if (component is T found) return found;
             }
             return default(T);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> found = new List<T>();
+            foreach (Component component in components)
+            {
+                if (component is T match) found.Add(match);
+            }
+            return found.ToArray();
         }
 
         public T GetComponentInChildren<T>()
