@@ -73,7 +73,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsNotSerialized || field.IsInitOnly) continue;
+                    if ((field.Attributes & FieldAttributes.NotSerialized) != 0 || field.IsInitOnly) continue;
                     if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
                     field.SetValue(to, Remap(field.GetValue(from), field.FieldType, map));
                 }
