@@ -31,7 +31,7 @@ public class Alphagram
 
     public Alphagram(Alphagram alp)
     {
-        saveString = alp.saveString;
+        saveString = "";
         number = alp.number;
         listIndex = alp.listIndex;
         alpha = alp.alpha;
