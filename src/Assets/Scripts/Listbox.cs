@@ -235,6 +235,7 @@ public class Listbox{
 	public void Clear(){
 		words.Clear();
 		alphas.Clear();
+		alphaList = new WordAlphaListCondensed();
 		loaded = false;
 	}
 }
