@@ -216,6 +216,7 @@ public class Dictionary : App
                 SyncWord();
             }
             SyncHistory();
+            UpdateButtons();
         } else{
             DictionaryEntry de = wordsChanged[ind];
             if(activeWord!=null){

@@ -485,6 +485,7 @@ public class DigitalClock : App
                 {
                     string file = reader.ReadLine();
                     SetSetting(i,float.Parse(file));
+                    settingsInputs[i].text = GetSetting(i).ToString();
                 }
                 reader.Close();
             }
