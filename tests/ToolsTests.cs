@@ -156,6 +156,130 @@ public class ToolsTests
         Assert.Empty(Debug.exceptions);
     }
 
+    [Fact]
+    public void DictionaryEditsAreCountedAndSavedIntoTheDatabase()
+    {
+        using Session s = new Session();
+        s.Start();
+        s.CreateDatabase("Words", "CAT", "DOG", "ACT");
+        OpenDictionary(s);
+        Assert.False(s.Shows("EditsButton/Badge"));
+        s.Driver.Type("WordInputBG", "cat");
+        Assert.Equal(("CAT", "", ""), Fields(s));
+        s.Driver.Type("DefInputBG", "a small pet");
+        s.Driver.Type("TagInputBG", "animal");
+        Assert.Equal("1 words edited", s.Text("SaveButton/Edited"));
+        Assert.True(s.Shows("EditsButton/Badge"));
+        // The underscore, the files' separator, is dropped.
+        Edit(s, "dog", "a hound_");
+        Assert.Equal(("DOG", "a hound", ""), Fields(s));
+        Assert.Equal("2 words edited", s.Text("SaveButton/Edited"));
+        // An unknown word: both fields empty and shut.
+        s.Driver.Type("WordInputBG", "cow");
+        Assert.Equal(("COW", "", ""), Fields(s));
+        s.Driver.Type("DefInputBG", "moo");
+        Assert.Contains("the input field at DefInputBG takes no typing", s.Output.ToString());
+
+        s.Driver.Click("SaveButton");
+        s.WaitFor(() => File.ReadAllText(s.Data("Databases", "Words", "words03.txt")).Contains("a small pet"));
+        s.Start();
+        s.Driver.Click("DBBar(Clone)/Load");
+        s.WaitFor(() => s.Shows("DBBar(Clone)/View"));
+        OpenDictionary(s);
+        s.Driver.Type("WordInputBG", "cat");
+        Assert.Equal(("CAT", "a small pet", "animal"), Fields(s));
+        s.Driver.Type("WordInputBG", "dog");
+        Assert.Equal(("DOG", "a hound", ""), Fields(s));
+        Assert.Empty(Debug.exceptions);
+    }
+
+    [Fact]
+    public void DictionaryHistoryLoadsAndDeletesEdits()
+    {
+        using Session s = new Session();
+        s.Start();
+        s.CreateDatabase("Words", "CAT", "DOG");
+        OpenDictionary(s);
+        Edit(s, "cat", "a pet");
+        Edit(s, "dog", "a hound");
+        s.Driver.Click("EditsButton");
+        Assert.Equal(("CAT", "a pet"), (s.Text("LeftPage/EntryBox(Clone)/WordRect/Word"), s.Text("LeftPage/EntryBox(Clone)/DefRect/Def")));
+        Assert.Equal(("DOG", "a hound"), (s.Text("RightPage/EntryBox(Clone)/WordRect/Word"), s.Text("RightPage/EntryBox(Clone)/DefRect/Def")));
+        s.Driver.Click("LeftPage/EntryBox(Clone)/Load");
+        Assert.False(s.Shows("HistoryBG"));
+        Assert.Equal("a pet", s.Text("DefInputBG/Input"));
+
+        // Deleting the shown word's edit brings back its saved text; the other moves to the first page.
+        s.Driver.Click("EditsButton");
+        s.Driver.Click("LeftPage/EntryBox(Clone)/Delete");
+        Assert.Equal("", s.Text("DefInputBG/Input"));
+        Assert.Equal("1 words edited", s.Text("SaveButton/Edited"));
+        Assert.Single(s.Driver.FindAll("EntryBox(Clone)"));
+        Assert.Equal("DOG", s.Text("LeftPage/EntryBox(Clone)/WordRect/Word"));
+        s.Driver.Click("HistoryBG/Close");
+
+        // Typed back to its saved text, a word is no longer edited.
+        Edit(s, "dog", "");
+        Assert.False(s.Shows("SaveButton/Edited") || s.Shows("EditsButton/Badge"));
+        s.Driver.Click("EditsButton");
+        Assert.Empty(s.Driver.FindAll("EntryBox(Clone)"));
+        Assert.Empty(Debug.exceptions);
+    }
+
+    [Fact]
+    public void DictionaryEditsGoToAFileAndComeBackFromIt()
+    {
+        using Session s = new Session();
+        s.Start();
+        s.CreateDatabase("Words", "CAT", "DOG");
+        OpenDictionary(s);
+        Edit(s, "cat", "a pet", "animal");
+        Edit(s, "dog", "a hound");
+        string file = Path.Combine(s.Dir, "edits.txt");
+        s.Driver.Click("SaveFileButton");
+        s.Driver.Pick(file);
+        s.WaitFor(() => s.Text("ProgressDialog/Title") == "Your text file has been saved!");
+        Assert.Equal(new[] { "#-WordCrowDict", "2", "CAT_a pet_animal", "DOG_a hound_" }, File.ReadAllLines(file));
+
+        // Next start, the edits unsaved: a file without the first line is ignored; the saved file brings them back.
+        s.Start();
+        s.Driver.Click("DBBar(Clone)/Load");
+        s.WaitFor(() => s.Shows("DBBar(Clone)/View"));
+        OpenDictionary(s);
+        s.Driver.Type("WordInputBG", "cat");
+        Assert.Equal(("CAT", "", ""), Fields(s));
+        s.Driver.Click("LoadFileButton");
+        s.Driver.Pick(s.File("plain.txt", "2", "CAT_x_y", "DOG_z_"));
+        s.Driver.Wait(1);
+        Assert.Equal(("CAT", "", ""), Fields(s));
+        Assert.Equal("", s.Text("SaveButton/Edited"));
+        s.Driver.Click("LoadFileButton");
+        s.Driver.Pick(file);
+        s.WaitFor(() => s.Text("ProgressDialog/Title") == "Loaded the selected file!");
+        Assert.Equal(("CAT", "a pet", "animal"), Fields(s));
+        Assert.Equal("2 words edited", s.Text("SaveButton/Edited"));
+        Assert.Empty(Debug.exceptions);
+    }
+
+    private static void OpenDictionary(Session s)
+    {
+        s.Driver.Click("CrowsNestButton");
+        s.Driver.Click(s.Labelled("AppButton(Clone)", "Dictionary"));
+    }
+
+    private static void Edit(Session s, string word, string definition, string tag = null)
+    {
+        s.Driver.Type("WordInputBG", word);
+        s.Driver.Type("DefInputBG", definition);
+        if (tag != null) s.Driver.Type("TagInputBG", tag);
+    }
+
+    // The Dictionary's word, definition and tag fields.
+    private static (string, string, string) Fields(Session s)
+    {
+        return (s.Text("WordInputBG/Input"), s.Text("DefInputBG/Input"), s.Text("TagInputBG/Input"));
+    }
+
     // Types the play into the Word Judge, checks it and closes the verdict, which it gives back.
     private static string Judge(Session s, string play)
     {
