@@ -465,7 +465,7 @@ public class Quizzer : App
             marked = 0;
             if(activeProfile.wrongPerQuiz > 0 && wrongAnswersQuiz >= activeProfile.wrongPerQuiz){
                 QuizLost();
-                break;
+                yield break;
             }
 
             while(ansAnags < numAnags){
@@ -531,7 +531,6 @@ public class Quizzer : App
                             dividerBlocker.gameObject.SetActive(true);
                             Word w = activeQuestion.FindWord(answerWord);
                             if(w != null){
-                                ShiftWord(w);
                                 if(marked != 0){
                                     if(result != RESULT_ALL_CORRECT && result != RESULT_ALL_WRONG){
                                         result = marked;
