@@ -230,7 +230,7 @@ public class WordCrow : MonoBehaviour
                 System.IO.Directory.Delete(secondDirectories[j]);
             }
 
-            System.IO.Directory.Delete(firstDirectories[i]);
+            System.IO.Directory.Delete(firstDirectories[i], true);
         }
     }
 

@@ -168,9 +168,9 @@ public static partial class Scene
         GUIObject dialog = Ui.Gui("ProgressDialog", root, 800, 400, true);
         RectTransform background = Ui.Rect("BG", dialog.transform, 600, 40);
         RectTransform bar = Ui.Rect("Bar", background, 600, 40);
-        RectTransform closeRect = Ui.Rect("CloseRect", dialog.transform, 160, 60);
-        dialog.rects = new RectTransform[] { dialog.rects[0], bar, background, closeRect };
+        Button close = Ui.Button("Close", dialog.transform, "OK");
+        dialog.rects = new RectTransform[] { dialog.rects[0], bar, background, (RectTransform)close.transform };
         dialog.texts = new TextMeshProUGUI[] { Ui.Text("Title", dialog.transform), Ui.Text("Status", dialog.transform) };
-        dialog.buttons = new Button[] { Ui.Button("Close", closeRect, "OK") };
+        dialog.buttons = new Button[] { close };
     }
 }

@@ -159,7 +159,7 @@ public class SearchFilterBox : MonoBehaviour
         mainCommandButton.texts[0].SetText(commandString);
         filter.command = commandCode;
 
-        if (commandCode >= SearchFilterCommand.Hooks)
+        if (commandCode >= SearchFilterCommand.Hooks && commandCode != SearchFilterCommand.Tag)
         {
             singleInput.contentType = TMP_InputField.ContentType.IntegerNumber;
             operatorButton.Active(true);
