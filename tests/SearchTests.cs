@@ -24,7 +24,7 @@ public class SearchTests
             }
             if (word.word == "TEA")
             {
-                (word.quizzed, word.correct, word.wrong, word.rank, word.score) = (2, 0, 2, 1, 120);
+                (word.quizzed, word.correct, word.wrong, word.rank, word.score) = (3, 0, 2, 1, 120);
             }
             return word.SaveString();
         }));
@@ -65,8 +65,8 @@ public class SearchTests
     public void PointValueNumberOfAnagramsAndVowelsAreCounted()
     {
         using Session s = Open();
-        Assert.Equal("CAT RATE", Search(s, ("Point Value", ">", "3")));
-        Assert.Equal("ATE EAT TEA", Search(s, ("Number Anagrams", "=", "3")));
+        Assert.Equal("AT ATE EAT TEA", Search(s, ("Point Value", "<=", "3")));
+        Assert.Equal("ATE EAT TEA", Search(s, ("Number Anagrams", ">", "1")));
         Assert.Equal("AT CAT", Search(s, ("Vowels", "=", "1")));
         Assert.Empty(Debug.exceptions);
     }
@@ -78,6 +78,7 @@ public class SearchTests
         Assert.Equal("AT", Search(s, ("Front Hooks", null, "ce")));
         Assert.Equal("ATE", Search(s, ("Front Hooks", null, "r")));
         Assert.Equal("AT", Search(s, ("Back Hooks", null, "e")));
+        Assert.Equal("", Search(s, ("Back Hooks", null, "c")));
         Assert.Equal("CAT EAT RATE", Search(s, ("Remove Front", null, "y")));
         Assert.Equal("ATE", Search(s, ("Remove Back", null, "y")));
         Assert.Empty(Debug.exceptions);
@@ -97,11 +98,11 @@ public class SearchTests
     public void QuizTalliesScoreAndRankAreCompared()
     {
         using Session s = Open();
-        Assert.Equal("CAT TEA", Search(s, ("Number Quizzed", ">=", "2")));
-        Assert.Equal("CAT", Search(s, ("Number Correct", ">", "0")));
-        Assert.Equal("TEA", Search(s, ("Number Wrong", "=", "2")));
+        Assert.Equal("CAT", Search(s, ("Number Quizzed", ">=", "5")));
+        Assert.Equal("CAT", Search(s, ("Number Correct", "=", "4")));
+        Assert.Equal("TEA", Search(s, ("Number Wrong", ">", "1")));
         Assert.Equal("TEA", Search(s, ("Score", "-", "100 130")));
-        Assert.Equal("CAT", Search(s, ("Rank", "=", "2")));
+        Assert.Equal("AT ATE EAT RATE TEA", Search(s, ("Rank", "<", "2")));
         Assert.Empty(Debug.exceptions);
     }
 
