@@ -78,7 +78,7 @@ public sealed class Session : IDisposable
         Driver.Type("NameInput", name);
         Driver.Click("GenerateButton");
         WaitFor(() => Text("ProgressDialog/Status") == "Done");
-        Driver.Click("CloseRect/Close");
+        Driver.Click("ProgressDialog/Close");
         Driver.Click("CreateDB/BackButton");
     }
 
