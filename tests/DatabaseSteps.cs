@@ -56,7 +56,9 @@ public static class DatabaseSteps
     // The lines of the table's column under HEADER, as the screen shows them.
     public static string[] Column(Session s, string header)
     {
-        return s.Text("Columns/WordColumn(Clone)[" + Headers(s).IndexOf(header) + "]").Split('\n', StringSplitOptions.RemoveEmptyEntries);
+        int index = Headers(s).IndexOf(header);
+        string text = index < 0 ? null : s.Text("Columns/WordColumn(Clone)[" + index + "]");
+        return text == null ? new string[0] : text.Split('\n', StringSplitOptions.RemoveEmptyEntries);
     }
 
     // Add filter, then set it as a user does: the command and the operator from the selection grid, the

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static DatabaseSteps;
 
 public class ListboxTests
 {
@@ -14,7 +15,7 @@ public class ListboxTests
         s.Start();
         s.CreateDatabase("Words", "CAT", "ACT", "TAC", "DOG", "GOD");
         s.Driver.Click("DBBar(Clone)/View");
-        Search(s, "C??");
+        Search(s, ("Pattern", null, "C??"));
         Assert.Equal("Words: 1", s.Text("WordText"));
         SaveListbox(s, "Cats");
 
@@ -43,7 +44,7 @@ public class ListboxTests
         SaveListbox(s, "Box");
 
         s.Driver.Click("ButtonParent/Back");
-        Search(s, "C??");
+        Search(s, ("Pattern", null, "C??"));
         s.Driver.Click("ListboxButton");
         s.Driver.Type("NameInput", "Box");
         s.Driver.Click("Save");
@@ -197,11 +198,11 @@ public class ListboxTests
         s.Start();
         s.CreateDatabase("Words", "CAT", "ACT", "COD", "DOC", "BIRD");
         s.Driver.Click("DBBar(Clone)/View");
-        Search(s, "CA");
+        Search(s, ("Pattern", null, "CA"));
         SaveListbox(s, "Box");
         s.Driver.Click("ButtonParent/Back");
         // The list holds CAT, which the listbox has, and COD, which it lacks (and DOC comes along).
-        Search(s, "C");
+        Search(s, ("Pattern", null, "C"));
         Assert.Equal("Words: 2", s.Text("WordText"));
         s.Driver.Click("ListboxButton");
         SelectBar(s, "Box");
@@ -299,20 +300,6 @@ public class ListboxTests
         s.WaitFor(() => File.Exists(file) && File.GetLastWriteTime(file) > before && BarNames(s).Contains(name));
     }
 
-    // One filter on the table, a pattern, and Search.
-    private static void Search(Session s, string pattern)
-    {
-        if (!s.Shows("SearchFilter(Clone)"))
-        {
-            s.Driver.Click("AddFilter");
-            s.Driver.Click("SearchFilter(Clone)/Command");
-            s.Driver.Click(s.Labelled("SearchButtonPrefab(Clone)", "Pattern"));
-        }
-        s.Driver.Type("SearchFilter(Clone)/Single", pattern);
-        s.Driver.Click("PerformSearchButton");
-        s.Driver.Wait(1);
-    }
-
     private static void SelectBar(Session s, string name)
     {
         s.Driver.Click("ListboxBar(Clone)[" + BarNames(s).IndexOf(name) + "]");
@@ -358,15 +345,6 @@ public class ListboxTests
         fields[12] = rank.ToString();
         fields[13] = score.ToString();
         return string.Join("_", fields);
-    }
-
-    // The cells of the table's column under that header, row by row.
-    private static string[] Column(Session s, string header)
-    {
-        List<string> headers = s.Driver.FindAll("Headers/Header(Clone)").ConvertAll(h => h.GetComponentInChildren<TMPro.TMP_Text>().text);
-        int index = headers.IndexOf(header);
-        string text = index < 0 ? null : s.Text("Columns/WordColumn(Clone)[" + index + "]");
-        return text == null ? new string[0] : text.Split('\n', StringSplitOptions.RemoveEmptyEntries);
     }
 
     private static string Cell(Session s, string word, string header)

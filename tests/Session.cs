@@ -69,17 +69,10 @@ public sealed class Session : IDisposable
         Assert.True(condition(), "waited " + seconds + " s in vain");
     }
 
-    // The way a user makes a database: Create, the words file, the name, Generate; then OK and Back.
+    // The way a user makes a database from a words file (DatabaseSteps.Create).
     public void CreateDatabase(string name, params string[] words)
     {
-        Driver.Click("CreateDBButton");
-        Driver.Click("WordButton");
-        Driver.Pick(File(name + "-words.txt", words));
-        Driver.Type("NameInput", name);
-        Driver.Click("GenerateButton");
-        WaitFor(() => Text("ProgressDialog/Status") == "Done");
-        Driver.Click("ProgressDialog/Close");
-        Driver.Click("CreateDB/BackButton");
+        DatabaseSteps.Create(this, name, words);
     }
 
     public void Dispose()
