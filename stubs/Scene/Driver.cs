@@ -108,6 +108,7 @@ public class Driver
                 {
                     Safely(() => handler.OnPointerDown(data));
                 }
+                Input.ReleaseMouse();
             }
         }
         Frame();

@@ -151,7 +151,7 @@ public static partial class Scene
         GUIObject right = Ui.Gui("RightArea", viewer.transform, 600, 700);
         foreach (string name in new string[] { "Definition", "Tag", "Rank", "Score", "Order" })
         {
-            GUIObject line = Ui.InputGui(name, right.transform, name);
+            GUIObject line = Ui.InputGui(name, right.transform);
             if (name != "Definition" && name != "Tag")
             {
                 line.rects[1].GetComponent<TMP_InputField>().contentType = TMP_InputField.ContentType.IntegerNumber;

@@ -45,7 +45,6 @@ public static partial class Scene
         rankBar.texts = new TextMeshProUGUI[] { Ui.Text("Caption", rankBar.transform) };
         rankBar.rects = new RectTransform[] { rankBar.rects[0], NumberInput("Score", rankBar.transform) };
         GUIObject reset = Ui.Gui("ResetHeader", settings.transform, 600, 60);
-        reset.texts = new TextMeshProUGUI[] { Ui.Text("Caption", reset.transform, "Reset score on rank change") };
         Ui.ButtonGui("Noyes", reset.transform, "No");
         Ui.ButtonGui("SettingsBack", settings.transform, "Back");
         Ui.ButtonGui("SettingsSave", settings.transform, "Save");
@@ -55,7 +54,6 @@ public static partial class Scene
     private static void SettingsHeader(string name, Transform parent, params string[] inputs)
     {
         GUIObject gui = Ui.Gui(name, parent, 1200, 60);
-        gui.texts = new TextMeshProUGUI[] { Ui.Text("Caption", gui.transform, name) };
         RectTransform[] rects = new RectTransform[inputs.Length + 1];
         rects[0] = gui.rects[0];
         for (int i = 0; i < inputs.Length; i++)

@@ -59,7 +59,6 @@ public static partial class Scene
         };
 
         GUIObject regen = Ui.Gui("RegenPrompt", root, 800, 400, true);
-        regen.texts = new TextMeshProUGUI[] { Ui.Text("Text", regen.transform, "New quiz from the same words, or from a refreshed list?") };
         regen.buttons = new Button[] { Ui.Button("Close", regen.transform, "Close"), Ui.Button("Same", regen.transform, "Same"), Ui.Button("Refresh", regen.transform, "Refresh") };
     }
 
@@ -67,7 +66,7 @@ public static partial class Scene
     {
         foreach (string name in new string[] { "NumQuestions", "TotalTime", "AnswerTime" })
         {
-            Ui.InputGui(name, root, name).rects[1].GetComponent<TMP_InputField>().contentType = TMP_InputField.ContentType.IntegerNumber;
+            Ui.InputGui(name, root).rects[1].GetComponent<TMP_InputField>().contentType = TMP_InputField.ContentType.IntegerNumber;
         }
         Tabs("Ask", root, "Alphagram", "Definition", "Word", "Tag");
         Tabs("Answer", root, "Word", "NoYes", "Hook", "Tag");

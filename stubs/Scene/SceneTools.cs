@@ -20,7 +20,7 @@ public static partial class Scene
         active.texts = new TextMeshProUGUI[]
         {
             Ui.Text("Label", active.transform), Ui.Text("Name", active.transform),
-            Ui.Text("Hint", active.transform, "Load a database to use the Quizzer, Word Judge and Dictionary.")
+            Ui.Text("Hint", active.transform)
         };
     }
 
@@ -41,7 +41,7 @@ public static partial class Scene
         foreach (string side in new string[] { "Left", "Right" })
         {
             GUIObject player = Ui.Gui(side + "Player", root, 600, 200);
-            Ui.InputGui(side + "Name", player.transform, "Name");
+            Ui.InputGui(side + "Name", player.transform);
             Inputs(side + "Final", player.transform, "Extra", "Penalty", "Total");
         }
         Ui.ButtonGui("DeleteRowButton", root, "Delete\nRow");
@@ -120,14 +120,14 @@ public static partial class Scene
     {
         Ui.ButtonGui("BackButton", root, "Back");
         GUIObject edits = Ui.ButtonGui("EditsButton", root, "Edits");
-        edits.texts = new TextMeshProUGUI[] { edits.texts[0], Ui.Text("Badge", edits.transform, "!") };
+        edits.texts = new TextMeshProUGUI[] { edits.texts[0], Ui.Text("Badge", edits.transform) };
         GUIObject save = Ui.ButtonGui("SaveButton", root, "Save");
         save.texts = new TextMeshProUGUI[] { save.texts[0], Ui.Text("Edited", save.transform) };
         Ui.ButtonGui("SaveFileButton", root, "Save to file");
         Ui.ButtonGui("LoadFileButton", root, "Load from file");
-        Ui.InputGui("WordInputBG", root, "Word");
-        Ui.InputGui("DefInputBG", root, "Definition");
-        Ui.InputGui("TagInputBG", root, "Tag");
+        Ui.InputGui("WordInputBG", root);
+        Ui.InputGui("DefInputBG", root);
+        Ui.InputGui("TagInputBG", root);
 
         GUIObject history = Ui.Gui("HistoryBG", root, 1600, 900, true);
         RectTransform leftPage = Ui.Rect("LeftPage", history.transform, 700, 800);

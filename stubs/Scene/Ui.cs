@@ -71,12 +71,11 @@ public static class Ui
         return gui;
     }
 
-    // A GUIObject holding a caption (texts[0]) and an input field (rects[1]).
-    public static GUIObject InputGui(string name, Transform parent, string caption, string inputName = "Input")
+    // A GUIObject holding an input field (rects[1]).
+    public static GUIObject InputGui(string name, Transform parent)
     {
         GUIObject gui = Gui(name, parent, 400, 60);
-        gui.texts = new TextMeshProUGUI[] { Text("Caption", gui.transform, caption) };
-        gui.rects = new RectTransform[] { gui.rects[0], (RectTransform)Input(inputName, gui.transform).transform };
+        gui.rects = new RectTransform[] { gui.rects[0], (RectTransform)Input("Input", gui.transform).transform };
         return gui;
     }
 }

@@ -19,11 +19,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             GameObject source = original is Component c ? c.gameObject : original as GameObject;
@@ -295,7 +290,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
         }
 
         public Vector3 localScale
