@@ -122,10 +122,8 @@ public static partial class Scene
         box.singleInputParent = Ui.Rect("Single", rect, 300, 60).gameObject;
         box.singleInput = Ui.Input("Input", box.singleInputParent.transform);
         box.dualInputParent = Ui.Rect("Dual", rect, 300, 60).gameObject;
-        box.dualInputLeft = Ui.Input("Low", box.dualInputParent.transform);
-        box.dualInputRight = Ui.Input("High", box.dualInputParent.transform);
-        box.dualInputLeft.contentType = TMP_InputField.ContentType.IntegerNumber;
-        box.dualInputRight.contentType = TMP_InputField.ContentType.IntegerNumber;
+        box.dualInputLeft = Ui.Input("Low", box.dualInputParent.transform, true);
+        box.dualInputRight = Ui.Input("High", box.dualInputParent.transform, true);
         box.andButton = Ui.ButtonGui("And", rect, "AND");
         box.andButton.images[0].color = new Color(0.5f, 1f, 0.5f);
         box.orButton = Ui.ButtonGui("Or", rect, "OR");
@@ -151,11 +149,7 @@ public static partial class Scene
         GUIObject right = Ui.Gui("RightArea", viewer.transform, 600, 700);
         foreach (string name in new string[] { "Definition", "Tag", "Rank", "Score", "Order" })
         {
-            GUIObject line = Ui.InputGui(name, right.transform);
-            if (name != "Definition" && name != "Tag")
-            {
-                line.rects[1].GetComponent<TMP_InputField>().contentType = TMP_InputField.ContentType.IntegerNumber;
-            }
+            Ui.InputGui(name, right.transform, name != "Definition" && name != "Tag", "Input");
         }
         Ui.ButtonGui("ViewerBack", viewer.transform, "Back");
         Ui.ButtonGui("ViewerSave", viewer.transform, "Save");

@@ -36,30 +36,17 @@ public static partial class Scene
 
         GUIObject settings = Ui.Gui("SettingsParent", root, 1920, 1000);
         settings.texts = new TextMeshProUGUI[] { Ui.Text("Warning", settings.transform) };
-        SettingsHeader("CorrectHeader", settings.transform, "correct_correct", "correct_rank");
-        SettingsHeader("WrongHeader", settings.transform, "wrong_wrong", "wrong_rank");
-        SettingsHeader("ScoreHeader", settings.transform, "score_hour", "score_score");
-        SettingsHeader("ScoreZeroHeader", settings.transform, "scorezero");
+        Ui.InputGui("CorrectHeader", settings.transform, true, "correct_correct", "correct_rank");
+        Ui.InputGui("WrongHeader", settings.transform, true, "wrong_wrong", "wrong_rank");
+        Ui.InputGui("ScoreHeader", settings.transform, true, "score_hour", "score_score");
+        Ui.InputGui("ScoreZeroHeader", settings.transform, true, "scorezero");
         GUIObject ranks = Ui.Gui("RankHeader", settings.transform, 1200, 300);
         GUIObject rankBar = Ui.Gui("RankBar", ranks.transform, 600, 60);
         rankBar.texts = new TextMeshProUGUI[] { Ui.Text("Caption", rankBar.transform) };
-        rankBar.rects = new RectTransform[] { rankBar.rects[0], NumberInput("Score", rankBar.transform) };
+        rankBar.rects = new RectTransform[] { rankBar.rects[0], (RectTransform)Ui.Input("Score", rankBar.transform, true).transform };
         GUIObject reset = Ui.Gui("ResetHeader", settings.transform, 600, 60);
         Ui.ButtonGui("Noyes", reset.transform, "No");
         Ui.ButtonGui("SettingsBack", settings.transform, "Back");
         Ui.ButtonGui("SettingsSave", settings.transform, "Save");
-    }
-
-    // A settings line: its number inputs as rects[1], rects[2].
-    private static void SettingsHeader(string name, Transform parent, params string[] inputs)
-    {
-        GUIObject gui = Ui.Gui(name, parent, 1200, 60);
-        RectTransform[] rects = new RectTransform[inputs.Length + 1];
-        rects[0] = gui.rects[0];
-        for (int i = 0; i < inputs.Length; i++)
-        {
-            rects[i + 1] = NumberInput(inputs[i], gui.transform);
-        }
-        gui.rects = rects;
     }
 }

@@ -66,18 +66,18 @@ public static partial class Scene
     {
         foreach (string name in new string[] { "NumQuestions", "TotalTime", "AnswerTime" })
         {
-            Ui.InputGui(name, root).rects[1].GetComponent<TMP_InputField>().contentType = TMP_InputField.ContentType.IntegerNumber;
+            Ui.InputGui(name, root, true, "Input");
         }
         Tabs("Ask", root, "Alphagram", "Definition", "Word", "Tag");
         Tabs("Answer", root, "Word", "NoYes", "Hook", "Tag");
         GUIObject difficulty = Tabs("DiffOpt", root, "Hints", "Mark", "NumberHidden", "WrongAnswers", "Phony");
         RectTransform hintInputs = Ui.Rect("HintInputs", difficulty.transform, 600, 60);
         RectTransform wrongInputs = Ui.Rect("WrongInputs", difficulty.transform, 600, 60);
+        RectTransform Number(string name, Transform parent) => (RectTransform)Ui.Input(name, parent, true).transform;
         difficulty.rects = new RectTransform[]
         {
             difficulty.rects[0], hintInputs, wrongInputs,
-            NumberInput("HintsPerAnswer", hintInputs), NumberInput("HintsPerQuiz", hintInputs),
-            NumberInput("WrongPerAnswer", wrongInputs), NumberInput("WrongPerQuiz", wrongInputs)
+            Number("HintsPerAnswer", hintInputs), Number("HintsPerQuiz", hintInputs), Number("WrongPerAnswer", wrongInputs), Number("WrongPerQuiz", wrongInputs)
         };
         Tabs("QnOpt", root, "Time", "Quizzed", "Wrong", "Correct", "Rank", "Score", "High", "Low", "Zero");
         Ui.ButtonGui("BackButton", root, "Back");
@@ -95,12 +95,5 @@ public static partial class Scene
             gui.buttons[i] = Ui.Button(tabs[i], gui.transform, tabs[i]);
         }
         return gui;
-    }
-
-    private static RectTransform NumberInput(string name, Transform parent)
-    {
-        TMP_InputField input = Ui.Input(name, parent);
-        input.contentType = TMP_InputField.ContentType.IntegerNumber;
-        return (RectTransform)input.transform;
     }
 }

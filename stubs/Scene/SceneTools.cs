@@ -41,8 +41,8 @@ public static partial class Scene
         foreach (string side in new string[] { "Left", "Right" })
         {
             GUIObject player = Ui.Gui(side + "Player", root, 600, 200);
-            Ui.InputGui(side + "Name", player.transform);
-            Inputs(side + "Final", player.transform, "Extra", "Penalty", "Total");
+            Ui.InputGui(side + "Name", player.transform, false, "Input");
+            Ui.InputGui(side + "Final", player.transform, false, "Extra", "Penalty", "Total");
         }
         Ui.ButtonGui("DeleteRowButton", root, "Delete\nRow");
         Ui.ButtonGui("SettingsButton", root, "Settings");
@@ -57,7 +57,7 @@ public static partial class Scene
         RectTransform numbers = Ui.Rect("Numbers", content, 60, 800);
         RectTransform right = Ui.Rect("RightBoxes", content, 500, 800);
         scroll.rects = new RectTransform[] { scroll.rects[0], content, left, numbers, right };
-        Inputs("MoveBox", left, "Rack", "Move", "Score", "Total");
+        Ui.InputGui("MoveBox", left, false, "Rack", "Move", "Score", "Total");
         Ui.ButtonGui("MoveBoxAdd", left, "+");
         GUIObject number = Ui.Gui("NumberBox", numbers, 60, 60);
         number.texts = new TextMeshProUGUI[] { Ui.Text("Number", number.transform) };
@@ -67,22 +67,8 @@ public static partial class Scene
         GUIObject tracker = Ui.Gui("TileTracker", root, 1000, 400);
         tracker.rects = new RectTransform[] { tracker.rects[0], Ui.Rect("Tiles", tracker.transform, 1000, 400) };
         Ui.ButtonGui("TilePrefab", tracker.rects[1], "").rects[0].sizeDelta = new Vector2(100, 100);
-        Inputs("InfoBox", root, "Tourney", "Date", "Round");
-        Inputs("Notes", root, "Notes");
-    }
-
-    // A GUIObject whose rects[1..] are input fields.
-    private static GUIObject Inputs(string name, Transform parent, params string[] inputs)
-    {
-        GUIObject gui = Ui.Gui(name, parent, 500, 60);
-        RectTransform[] rects = new RectTransform[inputs.Length + 1];
-        rects[0] = gui.rects[0];
-        for (int i = 0; i < inputs.Length; i++)
-        {
-            rects[i + 1] = (RectTransform)Ui.Input(inputs[i], gui.transform).transform;
-        }
-        gui.rects = rects;
-        return gui;
+        Ui.InputGui("InfoBox", root, false, "Tourney", "Date", "Round");
+        Ui.InputGui("Notes", root, false, "Notes");
     }
 
     private static void DigitalClockObjects(Transform root)
@@ -100,20 +86,13 @@ public static partial class Scene
         GUIObject middle = Ui.ButtonGui("MiddleTimer", root, "");
         middle.rects = new RectTransform[] { middle.rects[0], Ui.Rect("Play", middle.transform, 60, 60), Ui.Rect("Pause", middle.transform, 60, 60) };
 
-        GUIObject settings = Ui.Gui("TimerSettings", root, 1200, 800, true);
+        // The inputs in the order of DigitalClock's setting numbers, one past each.
+        GUIObject settings = Ui.InputGui("TimerSettings", root, true, "LeftTime", "RightTime", "LeftIncrement", "RightIncrement", "LeftPenalty", "LeftOvertimeSeconds", "RightPenalty", "RightOvertimeSeconds");
         settings.buttons = new Button[]
         {
             Ui.Button("Close", settings.transform, "Back"), Ui.Button("Defaults", settings.transform, "Defaults"),
             Ui.Button("Reset", settings.transform, "Reset"), Ui.Button("Save", settings.transform, "Save")
         };
-        // In the order of DigitalClock's setting numbers, one past each.
-        string[] inputs = { "LeftTime", "RightTime", "LeftIncrement", "RightIncrement", "LeftPenalty", "LeftOvertimeSeconds", "RightPenalty", "RightOvertimeSeconds" };
-        settings.rects = new RectTransform[inputs.Length + 1];
-        settings.rects[0] = (RectTransform)settings.transform;
-        for (int i = 0; i < inputs.Length; i++)
-        {
-            settings.rects[i + 1] = NumberInput(inputs[i], settings.transform);
-        }
     }
 
     private static void DictionaryObjects(Transform root)
@@ -125,9 +104,9 @@ public static partial class Scene
         save.texts = new TextMeshProUGUI[] { save.texts[0], Ui.Text("Edited", save.transform) };
         Ui.ButtonGui("SaveFileButton", root, "Save to file");
         Ui.ButtonGui("LoadFileButton", root, "Load from file");
-        Ui.InputGui("WordInputBG", root);
-        Ui.InputGui("DefInputBG", root);
-        Ui.InputGui("TagInputBG", root);
+        Ui.InputGui("WordInputBG", root, false, "Input");
+        Ui.InputGui("DefInputBG", root, false, "Input");
+        Ui.InputGui("TagInputBG", root, false, "Input");
 
         GUIObject history = Ui.Gui("HistoryBG", root, 1600, 900, true);
         RectTransform leftPage = Ui.Rect("LeftPage", history.transform, 700, 800);

@@ -41,12 +41,16 @@ public static class Ui
         return go.AddComponent<Button>();
     }
 
-    public static TMP_InputField Input(string name, Transform parent, string text = "")
+    // An input field; one that takes only whole numbers when asked.
+    public static TMP_InputField Input(string name, Transform parent, bool numbers = false)
     {
         GameObject go = Rect(name, parent, 300, 60).gameObject;
         go.AddComponent<Image>();
         TMP_InputField input = go.AddComponent<TMP_InputField>();
-        input.text = text;
+        if (numbers)
+        {
+            input.contentType = TMP_InputField.ContentType.IntegerNumber;
+        }
         return input;
     }
 
@@ -71,11 +75,17 @@ public static class Ui
         return gui;
     }
 
-    // A GUIObject holding an input field (rects[1]).
-    public static GUIObject InputGui(string name, Transform parent)
+    // A GUIObject whose rects[1..] are input fields with these names.
+    public static GUIObject InputGui(string name, Transform parent, bool numbers, params string[] inputs)
     {
-        GUIObject gui = Gui(name, parent, 400, 60);
-        gui.rects = new RectTransform[] { gui.rects[0], (RectTransform)Input("Input", gui.transform).transform };
+        GUIObject gui = Gui(name, parent, 500, 60);
+        RectTransform[] rects = new RectTransform[inputs.Length + 1];
+        rects[0] = gui.rects[0];
+        for (int i = 0; i < inputs.Length; i++)
+        {
+            rects[i + 1] = (RectTransform)Input(inputs[i], gui.transform, numbers).transform;
+        }
+        gui.rects = rects;
         return gui;
     }
 }
