@@ -383,7 +383,7 @@ public class Utility : MonoBehaviour
                 else return false;
             }
         }
-        return true;
+        return containsAny || alpha == word.Length;
     }
 
     /// <summary>

@@ -1033,10 +1033,10 @@ public class WordCrow : MonoBehaviour
                                 valid = nxtWord.lastString.Contains(filter.input);
                                 break;
                             case SearchFilterCommand.Definition:
-                                valid = nxtWord.definition.Contains(filter.input);
+                                valid = nxtWord.definition.ToUpper().Contains(filter.input);
                                 break;
                             case SearchFilterCommand.Tag:
-                                valid = nxtWord.tags.Contains(filter.input);
+                                valid = nxtWord.tags.ToUpper().Contains(filter.input);
                                 break;
                         }
 

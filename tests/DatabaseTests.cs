@@ -73,22 +73,37 @@ public class DatabaseTests
     {
         using Session s = new Session();
         s.Start();
-        // ZZ, 1003 words AAA, AAB, ..., ZZZZ: 1005 words.
-        string[] words = Enumerable.Range(0, 1003).Select(i => "" + (char)('A' + i / 676) + (char)('A' + i / 26 % 26) + (char)('A' + i % 26)).Prepend("ZZ").Append("ZZZZ").ToArray();
+        // ZZ, 1999 words AAA, AAB, ..., CYW, ZZZZ: 2001 words.
+        string[] words = Enumerable.Range(0, 1999).Select(i => "" + (char)('A' + i / 676) + (char)('A' + i / 26 % 26) + (char)('A' + i % 26)).Prepend("ZZ").Append("ZZZZ").ToArray();
         s.CreateDatabase("Big", words);
         View(s);
         Assert.Equal(new string[] { "#", "Alpha", "F.Hooks", "F.-", "Word", "B.-", "B.Hooks", "Order", "# Seen", "# Right", "# Wrong", "Rank", "Score", "Last", "Def", "Tag" }, Headers(s));
-        Assert.Equal(("Words: 1005", "Viewing: 1 - 1000"), (s.Text("WordText"), s.Text("ViewText")));
+        Assert.Equal(("Words: 2001", "Viewing: 1 - 1000"), (s.Text("WordText"), s.Text("ViewText")));
         Assert.Equal(("ZZ", 1000), (Column(s, "Word")[0], Column(s, "Word").Length));
+        // In either order, page 2 starts at word 1001, and its first row opens that word.
+        string FirstRowOpens()
+        {
+            s.Driver.Click("WordView", 100, 690);
+            s.Driver.Click("EditWordButton");
+            string word = s.Text("WordView/Word").Trim('-');
+            s.Driver.Click("ViewerBack");
+            return word;
+        }
+        s.Driver.Click("RIGHT");
+        Assert.Equal(("Viewing: 1001 - 2000", Column(s, "Word")[0]), (s.Text("ViewText"), FirstRowOpens()));
+        s.Driver.Click("LEFT");
 
         s.Driver.Click(s.Labelled("Header(Clone)", "Word"));
         Assert.Equal(new string[] { "AAA", "AAB" }, Column(s, "Word").Take(2));
         s.Driver.Click(s.Labelled("Header(Clone)", "Word"));
         Assert.Equal(new string[] { "ZZZZ", "ZZ" }, Column(s, "Word").Take(2));
 
+        s.Driver.Click("RIGHT");
+        Assert.Equal(("Viewing: 1001 - 2000", "1001", Column(s, "Word")[0]), (s.Text("ViewText"), Column(s, "#")[0], FirstRowOpens()));
         // The last page is a full one: the last 1000 words.
         s.Driver.Click("RIGHT");
-        Assert.Equal(("Viewing: 6 - 1005", "6", "AAA"), (s.Text("ViewText"), Column(s, "#")[0], Column(s, "Word")[999]));
+        Assert.Equal(("Viewing: 1002 - 2001", "1002", "AAA"), (s.Text("ViewText"), Column(s, "#")[0], Column(s, "Word")[999]));
+        s.Driver.Click("LEFT");
         s.Driver.Click("LEFT");
         Assert.Equal(("Viewing: 1 - 1000", "1", "ZZZZ"), (s.Text("ViewText"), Column(s, "#")[0], Column(s, "Word")[0]));
         Assert.Empty(Debug.exceptions);

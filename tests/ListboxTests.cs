@@ -198,11 +198,11 @@ public class ListboxTests
         s.Start();
         s.CreateDatabase("Words", "CAT", "ACT", "COD", "DOC", "BIRD");
         s.Driver.Click("DBBar(Clone)/View");
-        Search(s, ("Pattern", null, "CA"));
+        Search(s, ("Pattern", null, "CA*"));
         SaveListbox(s, "Box");
         s.Driver.Click("ButtonParent/Back");
         // The list holds CAT, which the listbox has, and COD, which it lacks (and DOC comes along).
-        Search(s, ("Pattern", null, "C"));
+        Search(s, ("Pattern", null, "C*"));
         Assert.Equal("Words: 2", s.Text("WordText"));
         s.Driver.Click("ListboxButton");
         SelectBar(s, "Box");

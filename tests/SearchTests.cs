@@ -6,14 +6,14 @@ using Xunit;
 using static DatabaseSteps;
 
 // The rules a search applies (WordCrow.FindWordsCRT), each group on the database of AT, CAT, ATE, EAT,
-// TEA, RATE with definitions and tags; CAT and TEA have been quizzed, and CAT was last seen in 2020.
+// TEA, RATE with definitions and tags in lower case; CAT and TEA have been quizzed, and CAT was last seen in 2020.
 public class SearchTests
 {
     private static Session Open()
     {
         Session s = new Session();
         s.Start();
-        Create(s, "Six", Words, Definitions, Tags);
+        Create(s, "Six", Words, Definitions.Select(d => d.ToLower()).ToArray(), Tags.Select(t => t.ToLower()).ToArray());
         string file = s.Data("Databases", "Six", "words03.txt");
         File.WriteAllLines(file, File.ReadAllLines(file).Select(line =>
         {
@@ -41,9 +41,10 @@ public class SearchTests
         Assert.Equal("ATE EAT TEA", Search(s, ("Anagram", null, "tae")));
         Assert.Equal("ATE CAT EAT TEA", Search(s, ("Anagram", null, "?at")));
         Assert.Equal("AT ATE CAT EAT TEA", Search(s, ("Subanagram", null, "cate")));
-        // A pattern is matched from the first letter; the word may go on past it.
-        Assert.Equal("CAT EAT RATE", Search(s, ("Pattern", null, "?at")));
-        Assert.Equal("ATE RATE TEA", Search(s, ("Pattern", null, "*te")));
+        // A pattern is matched from the first letter to the last; the word goes on past it only after a *.
+        Assert.Equal("CAT EAT", Search(s, ("Pattern", null, "?at")));
+        Assert.Equal("CAT EAT RATE", Search(s, ("Pattern", null, "?at*")));
+        Assert.Equal("ATE RATE", Search(s, ("Pattern", null, "*te")));
         Assert.Equal("ATE EAT RATE TEA", Search(s, ("Contains Letters", null, "et")));
         Assert.Empty(Debug.exceptions);
     }

@@ -205,9 +205,10 @@ public class ToolsTests
         s.Driver.Click("EditsButton");
         Assert.Equal(("CAT", "a pet"), (s.Text("LeftPage/EntryBox(Clone)/WordRect/Word"), s.Text("LeftPage/EntryBox(Clone)/DefRect/Def")));
         Assert.Equal(("DOG", "a hound"), (s.Text("RightPage/EntryBox(Clone)/WordRect/Word"), s.Text("RightPage/EntryBox(Clone)/DefRect/Def")));
+        // Load on CAT's edit, with DOG shown, shows CAT in every field.
         s.Driver.Click("LeftPage/EntryBox(Clone)/Load");
         Assert.False(s.Shows("HistoryBG"));
-        Assert.Equal("a pet", s.Text("DefInputBG/Input"));
+        Assert.Equal(("CAT", "a pet", ""), Fields(s));
 
         // Deleting the shown word's edit brings back its saved text; the other moves to the first page.
         s.Driver.Click("EditsButton");
@@ -217,6 +218,13 @@ public class ToolsTests
         Assert.Single(s.Driver.FindAll("EntryBox(Clone)"));
         Assert.Equal("DOG", s.Text("LeftPage/EntryBox(Clone)/WordRect/Word"));
         s.Driver.Click("HistoryBG/Close");
+
+        // With a word typed that is not in the database, Load still loads the edit.
+        s.Driver.Type("WordInputBG", "cow");
+        s.Driver.Click("EditsButton");
+        s.Driver.Click("LeftPage/EntryBox(Clone)/Load");
+        Assert.False(s.Shows("HistoryBG"));
+        Assert.Equal(("DOG", "a hound", ""), Fields(s));
 
         // Typed back to its saved text, a word is no longer edited.
         Edit(s, "dog", "");

@@ -219,14 +219,13 @@ public class Dictionary : App
             UpdateButtons();
         } else{
             DictionaryEntry de = wordsChanged[ind];
-            if(activeWord!=null){
-                if(activeWord.word==de.word.word){
-                    OpenHistory(false);
-                } else{
-                    activeWord = de.word;
-                    SyncWord();
-                    OpenHistory(false);
-                }
+            if(activeWord!=null && activeWord.word==de.word.word){
+                OpenHistory(false);
+            } else{
+                activeWord = de.word;
+                wordInput.text = activeWord.word;
+                SyncWord();
+                OpenHistory(false);
             }
         }
     }

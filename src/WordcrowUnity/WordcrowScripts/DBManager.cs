@@ -937,7 +937,7 @@ public class DBManager : App
             int holder;
             if(headerSelected >= 0 && !ascending)
             {
-                holder = count - 1 - rowSelected;
+                holder = count - 1 - rowSelected - viewIndStart;
                 if (holder >= 0 && holder < count)
                 {
                     return holder;
@@ -945,7 +945,7 @@ public class DBManager : App
             }
             else
             {
-                holder = rowSelected;
+                holder = rowSelected + viewIndStart;
                 if (holder >= 0 && holder < count)
                 {
                     return holder;
@@ -1383,7 +1383,7 @@ public class DBManager : App
         {
             viewIndStart = 0;
         }
-        else if (viewIndStart >= k - viewAmount - 1)
+        else if (viewIndStart > k - viewAmount)
         {
             viewIndStart = k - viewAmount;
             if(viewIndStart <= 0)
