@@ -335,55 +335,26 @@ public class Utility : MonoBehaviour
     /// <returns>If word matches pattern</returns>
     public static bool PatternMatch(SearchFilter filter, string word)
     {
-        int j, k;
+        int j, k = -1;
         string realPat = filter.input;
-        int alpha = 0;
-        bool containsAny = false;
-        for (j = 0; j < realPat.Length; j++)
+        int alpha = 0, kAlpha = 0;
+        for (j = 0; j < realPat.Length || alpha < word.Length; j++)
         {
-            if (realPat[j] == '*')
-            {// *, go ahead / 
-                containsAny = true;//if containsAny, word[i] == realPat[j+1]
+            if (j < realPat.Length && realPat[j] == '*')
+            {// *, takes no letter yet; k is the last *, kAlpha the letter its run ends at
+                k = j;
+                kAlpha = alpha;
             }
-            else if (realPat[j] == '?')
-            {
-                if (alpha >= 0 && alpha < word.Length)
-                {
-                    alpha++;
-                    containsAny = false;
-                } else return false;// alpha is defined has to check this, alpha points to my next letter
+            else if (j < realPat.Length && alpha < word.Length && (realPat[j] == '?' || realPat[j] == word[alpha]))
+                alpha++;// alpha points to my next letter
+            else if (k >= 0 && kAlpha < word.Length)
+            {// the last * takes one more letter, and the match goes on from there
+                j = k;
+                alpha = ++kAlpha;
             }
-            else
-            {
-                if (alpha >= 0 && alpha < word.Length)
-                {
-                    if (realPat[j] == word[alpha])
-                    {
-                        alpha++;
-                        containsAny = false;
-                    }
-                    else if (containsAny)
-                    {
-                        for (k = alpha + 1; k < word.Length; k++)
-                        {
-                            if (realPat[j] == word[k])
-                            {
-                                alpha = k + 1;
-                                break;
-                            }
-                        }
-                        if (k >= word.Length) {
-                            return false;
-                        } else
-                        containsAny = false;
-                    }
-                    else
-                        return false;
-                }
-                else return false;
-            }
+            else return false;
         }
-        return containsAny || alpha == word.Length;
+        return true;
     }
 
     /// <summary>

@@ -45,7 +45,16 @@ public class SearchTests
         Assert.Equal("CAT EAT", Search(s, ("Pattern", null, "?at")));
         Assert.Equal("CAT EAT RATE", Search(s, ("Pattern", null, "?at*")));
         Assert.Equal("ATE RATE", Search(s, ("Pattern", null, "*te")));
+        Assert.Equal("ATE RATE", Search(s, ("Pattern", null, "*?e")));
         Assert.Equal("ATE EAT RATE TEA", Search(s, ("Contains Letters", null, "et")));
+        Assert.Empty(Debug.exceptions);
+        // A * takes as many letters as the rest of the pattern needs, past a first place that fails.
+        using Session t = new Session();
+        t.Start();
+        Create(t, "Seats", new[] { "SEATS", "LIVING", "SINGING", "CATS", "SKIING", "SEAT" });
+        View(t);
+        Assert.Equal("CATS SEATS", Search(t, ("Pattern", null, "*s")));
+        Assert.Equal("LIVING SINGING SKIING", Search(t, ("Pattern", null, "*ing")));
         Assert.Empty(Debug.exceptions);
     }
 
