@@ -951,7 +951,9 @@ public class WordCrow : MonoBehaviour
                                 }
                                 else
                                 {
-                                    valid = Utility.Contains(nxtWord.word, filter.inputWithoutWildcards);
+                                    List<char> left = new List<char>(nxtWord.word);
+                                    foreach (char letter in filter.inputWithoutWildcards) left.Remove(letter);
+                                    valid = left.Count <= filter.wildcards;
                                 }
                                     break;
                             case SearchFilterCommand.Pattern:

@@ -52,8 +52,9 @@ public class DatabaseTests
     {
         using Session s = new Session();
         s.Start();
-        Create(s, "Six", Words, Definitions, Tags);
+        Create(s, "Six.2", Words, Definitions, Tags);
         s.Start();
+        Assert.Equal("Six.2", s.Text("DBBar(Clone)/Name"));
         Assert.True(s.Shows("DBBar(Clone)/Load"));
         Assert.False(s.Shows("DBBar(Clone)/View"));
         Load(s);
@@ -262,6 +263,13 @@ public class DatabaseTests
         Assert.Equal("Nothing was changed, so nothing to save.", s.Text("WarningText"));
         s.Driver.Wait(1);
         Assert.Equal(before, File.ReadAllText(s.Data("Databases", "Six", "words02.txt")));
+
+        // A definition changed beside an empty rank: the warning shows, and the definition is saved.
+        s.Driver.Type("Definition/Input", "NEAR");
+        s.Driver.Type("Rank/Input", "");
+        s.Driver.Click("ViewerSave");
+        Assert.Equal("Rank cannot be left empty. Reverting to saved value.", s.Text("WarningText"));
+        s.WaitFor(() => File.ReadAllText(s.Data("Databases", "Six", "words02.txt")).Contains("_NEAR_"), 3);
         Assert.Empty(Debug.exceptions);
     }
 

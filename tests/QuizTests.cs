@@ -132,12 +132,17 @@ public class QuizTests
         Assert.Equal(("1", "0", "Anagrams: 0 / 2"), (s.Text("Correct/Text"), s.Text("Wrong/Text"), s.Text("NumAnagrams/Text")));
         Assert.Equal(new[] { " ACT ", " CAT " }, s.Driver.FindAll("HistoryBar(Clone)/Label").ConvertAll(l => l.GetComponent<TMPro.TMP_Text>().text));
 
-        Press(s, "ACT");
-        s.WaitFor(() => s.Text("AnswerArea/Text") == "", 3);
-        Press(s, "CAT");
+        // A wrong word before each answer: each gets half credit, too little for the question.
+        foreach (string word in new[] { "ACT", "CAT" })
+        {
+            Press(s, "TCA");
+            s.WaitFor(() => s.Text("AnswerArea/Text") == "", 3);
+            Press(s, word);
+            s.WaitFor(() => s.Text("AnswerArea/Text") == "" || s.Shows("QuizComplete"), 3);
+        }
         s.WaitFor(() => s.Shows("QuizComplete"), 3);
         Assert.Equal("Quiz Complete!", s.Text("QuizComplete/QuizHeader"));
-        Assert.Equal(("2", "0", "0", "0"), (s.Text("QuizComplete/Correct"), s.Text("QuizComplete/Wrong"), s.Text("QuizComplete/Hint"), s.Text("QuizComplete/Skip")));
+        Assert.Equal(("1", "1", "0", "0"), (s.Text("QuizComplete/Correct"), s.Text("QuizComplete/Wrong"), s.Text("QuizComplete/Hint"), s.Text("QuizComplete/Skip")));
         Assert.True(float.Parse(s.Text("QuizComplete/Time"), System.Globalization.CultureInfo.InvariantCulture) > 0);
         Assert.Equal(" CAT \n ACT \n ACT \n CAT ", s.Text("QuizComplete/Columns/WordColumn"));
         Assert.Equal("O\nO\nO\nO", s.Text("QuizComplete/Columns/ResultColumn"));

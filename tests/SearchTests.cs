@@ -41,6 +41,7 @@ public class SearchTests
         Assert.Equal("ATE EAT TEA", Search(s, ("Anagram", null, "tae")));
         Assert.Equal("ATE CAT EAT TEA", Search(s, ("Anagram", null, "?at")));
         Assert.Equal("AT ATE CAT EAT TEA", Search(s, ("Subanagram", null, "cate")));
+        Assert.Equal("AT ATE CAT EAT TEA", Search(s, ("Subanagram", null, "cat?")));
         // A pattern is matched from the first letter to the last; the word goes on past it only after a *.
         Assert.Equal("CAT EAT", Search(s, ("Pattern", null, "?at")));
         Assert.Equal("CAT EAT RATE", Search(s, ("Pattern", null, "?at*")));

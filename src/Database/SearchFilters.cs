@@ -35,7 +35,7 @@ public class SearchFilter
 
         firstNumber = filter.firstNumber;
         secondNumber = filter.secondNumber;
-        if(command >= SearchFilterCommand.Order) { useNumber = true; }
+        if(command >= SearchFilterCommand.Order && command != SearchFilterCommand.Tag) { useNumber = true; }
         else { useNumber = false; }
     }
 
@@ -56,7 +56,7 @@ public class SearchFilter
         firstNumber = int.Parse(divided[j++]);
         secondNumber = int.Parse(divided[j++]);
 
-        if (command >= SearchFilterCommand.Order) { useNumber = true; }
+        if (command >= SearchFilterCommand.Order && command != SearchFilterCommand.Tag) { useNumber = true; }
         else { useNumber = false; }
     }
 

@@ -178,6 +178,7 @@ public class TilebagEditor : App
 					box = new TileInfoBox(obj);
 					TileInfoBox tbox = box;
 					box.deleteButton.onClick.AddListener(() => DeleteBox(tbox));
+					box.letterInput.onEndEdit.AddListener((string str) => activeTilebag.tileLetters[tbox.index] = tbox.tileInfo.letters);
 
 					obj.rects[0].anchorMax = new Vector2(0, 1);
 					obj.rects[0].anchorMin = new Vector2(0, 1);
@@ -239,6 +240,9 @@ public class TilebagEditor : App
 			}
 			else
 			{
+				Tilebag bag = new Tilebag(filename);
+				bag.Overwrite(activeTilebag);
+				activeTilebag = bag;
 				savedBagNames.Add(filename);
 				savedBags.Add(activeTilebag);
 			}
@@ -255,7 +259,7 @@ public class TilebagEditor : App
 	// Loads a tilebag using the input filename
 	public void LoadTilebag()
 	{
-		LoadTilebag(filenameInput.text);
+		LoadTilebag(managerFilenameInput.text);
 	}
 
 	// Load a tilebag
@@ -476,7 +480,7 @@ public class TilebagEditor : App
 				managerScreen.buttons[0].onClick.AddListener(() => OpenManager(false));
 				managerScreen.buttons[1].onClick.AddListener(() => DeleteTilebag());
 				managerScreen.buttons[2].onClick.AddListener(() => LoadTilebag());
-				managerScreen.buttons[3].onClick.AddListener(() => SaveTilebag());
+				managerScreen.buttons[3].onClick.AddListener(() => SaveTilebag(managerFilenameInput.text));
 				break;
 			}
 			case "DefaultMenu":

@@ -50,7 +50,7 @@ public class BoardEditor : App {
     public override void StartCall(WordCrow wc) {
         base.StartCall(wc);
         boardSquarePrefab = wordCrow.squarePrefab;
-        saveFolder = Application.persistentDataPath + "/Tilebags/";
+        saveFolder = Application.persistentDataPath + "/Boards/";
         activeBoard = new Board();
         squarePool = new List<BoardSquare>();
         savedBoards = new List<Board>();
@@ -181,6 +181,9 @@ public class BoardEditor : App {
                 }
 
             } else {
+                Board board = new Board(filename);
+                board.Overwrite(activeBoard);
+                activeBoard = board;
                 savedBoardNames.Add(filename);
                 savedBoards.Add(activeBoard);
             }
@@ -193,7 +196,7 @@ public class BoardEditor : App {
     }
 
     public void LoadTilebag() {
-        LoadTilebag(filenameInput.text);
+        LoadTilebag(managerFilenameInput.text);
     }
 
     public void LoadTilebag(string filename) {
@@ -264,6 +267,7 @@ public class BoardEditor : App {
                 tile.buttons[0].onClick.AddListener(delegate { ButtonClicked(ind, "S"); });
             }
             savedBoards[i].index = i;
+            tile.index = i;
             obj.SetActive(true);
             tile.texts[0].SetText(savedBoards[i].name);
             tile.texts[1].SetText(savedBoards[i].date.ToString());
@@ -314,6 +318,9 @@ public class BoardEditor : App {
         for (int i = 0; i<objects.Count; i++) {
             GUIObject obj = objects[i];
             switch(obj.name) {
+                case "SquareAddBox":
+                    squareAddBox = obj;
+                    break;
                 case "Manager":
                     managerButton = obj;
                     break;
@@ -340,7 +347,7 @@ public class BoardEditor : App {
                     managerScreen.buttons[0].onClick.AddListener(delegate { OpenManager(false); });
                     managerScreen.buttons[1].onClick.AddListener(delegate { DeleteTilebag(); });
                     managerScreen.buttons[2].onClick.AddListener(delegate { LoadTilebag(); });
-                    managerScreen.buttons[3].onClick.AddListener(delegate { SaveBoard(); });
+                    managerScreen.buttons[3].onClick.AddListener(delegate { SaveBoard(managerFilenameInput.text); });
 
                     break;
                 case "DefaultMenu":

@@ -619,9 +619,7 @@ public class ListboxManager : App
                 string newpath = Application.persistentDataPath + "/Listboxes/" + writeFileName + ".txt";
                 if (File.Exists(oldpath))
                 {
-                    var data = File.ReadAllLines(oldpath);
-                    File.WriteAllLines(newpath, data);
-                    File.Delete(oldpath);
+                    File.Move(oldpath, newpath);
                     warningText.SetText(box.name + " succesfully renamed to " + writeFileName);
                     box.name = writeFileName;
                     listboxNames[box.listboxIndex] = writeFileName;

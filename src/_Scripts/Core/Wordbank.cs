@@ -48,11 +48,11 @@ public class Wordbank : MonoBehaviour
         for (int i = 0; i < dbDirs.Length; i++)
         {
             if (Directory.GetFiles(dbDirs[i], "*.txt").Length <= 0) continue;
-            string dbName = Path.GetFileNameWithoutExtension(dbDirs[i]);
+            string dbName = Path.GetFileName(dbDirs[i]);
             int ind = dbNames.IndexOf(dbName);
             if (ind >= 0) continue;
             WordDB db = new WordDB();
-            db.name = Path.GetFileNameWithoutExtension(dbDirs[i]);
+            db.name = Path.GetFileName(dbDirs[i]);
             db.date = Directory.GetLastWriteTime(dbDirs[i]).ToString();
             db.dbIndex = databases.Count;
             databases.Add(db);
@@ -366,7 +366,7 @@ public class Wordbank : MonoBehaviour
             {
                 line = lines[i];
                 if (!string.IsNullOrEmpty(line) && !string.IsNullOrWhiteSpace(line))
-                    list.Add(line.Substring(0, line.Length - 1));
+                    list.Add(line.TrimEnd('\r'));
                 if (i % maxSteps == 0) yield return null;
             }
         }
@@ -385,9 +385,9 @@ public class Wordbank : MonoBehaviour
         if (SimpleFileBrowser.FileBrowserHelpers.FileExists(path))
         {
             SimpleFileBrowser.FileBrowserHelpers.WriteTextToFile(list[0], path);
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 1; i < list.Count; i++)
             {
-                SimpleFileBrowser.FileBrowserHelpers.AppendTextToFile(list[i], path);
+                SimpleFileBrowser.FileBrowserHelpers.AppendTextToFile("\n" + list[i], path);
                 if (i % maxSteps == 0) yield return null;
             }
         }

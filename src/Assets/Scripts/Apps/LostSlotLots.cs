@@ -346,6 +346,7 @@ public class LostSlotLots : App{
 		}
 
 		UpdateUpgrades();
+		ROUND++;
 		SelectUpgrades();
 		SyncUpgrades();
 

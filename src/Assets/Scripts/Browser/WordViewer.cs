@@ -277,9 +277,9 @@ public class WordViewer : App
 
         if (changes > 0) 
         {
+            wordCrow.SaveDB();
             if (warningText.texts[0].text.Length <= 0)
             {
-                wordCrow.SaveDB();
                 warningText.texts[0].SetText("Saved!");
             }
         }

@@ -603,7 +603,7 @@ public class Quizzer : App
                                 //Incorrect answer, wrong result
                                 yield return CorrectResultCRT(false);
                                 ReturnTiles();
-                                result = 0;
+                                result = RESULT_WRONG;
                                 awaitingAnswer = true;
                                 dividerBlocker.gameObject.SetActive(false);
                             }
