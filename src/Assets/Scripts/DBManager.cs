@@ -231,7 +231,7 @@ public class DBManager : App
         dbListListboxButton.buttons[0].onClick.AddListener(delegate { ManageListboxes(); });
         viewBackButton.buttons[0].onClick.AddListener(delegate { ShowDBList(); });
         viewSettingsButton.buttons[0].onClick.AddListener(delegate { ShowSettings();  });
-        viewQuizButton.buttons[0].onClick.AddListener(delegate { wordCrow.OpenApp(2, false, true); });
+        viewQuizButton.buttons[0].onClick.AddListener(delegate { wordCrow.OpenApp(WordCrow.QUIZ_SETTINGS, false, true); });
         viewQuickQuizButton.buttons[0].onClick.AddListener(delegate { wordCrow.QuickQuiz(); });
 
         addFilter.buttons[0].onClick.AddListener(delegate { AddSearchFilter(); });
@@ -244,7 +244,7 @@ public class DBManager : App
         resetAppButton.buttons[0].onClick.AddListener(delegate { wordCrow.DeleteFiles(); Application.Quit(); });
         restoreAppButton.buttons[0].onClick.AddListener(delegate { wordCrow.RestoreFiles(); Application.Quit(); });
         exitButton.buttons[0].onClick.AddListener(delegate { Application.Quit(); });
-        crowsNestButton.buttons[0].onClick.AddListener(delegate { wordCrow.OpenApp(10, true, false); });
+        crowsNestButton.buttons[0].onClick.AddListener(delegate { wordCrow.OpenApp(WordCrow.CROWS_NEST, true, false); });
         saveSearchButton.buttons[0].onClick.AddListener(delegate { SaveSearch(); });
         loadSearchButton.buttons[0].onClick.AddListener(delegate { LoadSearch(); });
         dbListLoadListButton.buttons[0].onClick.AddListener(delegate { LoadSearch(); });
@@ -722,7 +722,7 @@ public class DBManager : App
     public override void StartupCall()
     {
         base.StartupCall();
-        headersVisible[1] = false;
+        headersVisible[(int)WordHeader.QuizAnswer] = false;
         ShowDBList();
         wordCrow.wordbank.ScanForDBS();
         SyncDBList();
@@ -864,7 +864,7 @@ public class DBManager : App
                 break;
             case BAR_QUIZ:
                 wordCrow.SetActiveDB(ind);
-                wordCrow.OpenApp(2, false, true);
+                wordCrow.OpenApp(WordCrow.QUIZ_SETTINGS, false, true);
                 break;
         }
     }
@@ -1185,7 +1185,7 @@ public class DBManager : App
         upperPanel.images[0].color = UPPER_PANEL_DB;
         lowerPanel.images[0].color = UPPER_PANEL_DB;
         StartCoroutine(UpdateWordListCRT());
-        headersVisible[1] = false;
+        headersVisible[(int)WordHeader.QuizAnswer] = false;
         HideButtons(false);
     }
 
@@ -1204,7 +1204,7 @@ public class DBManager : App
         upperPanel.images[0].color = UPPER_PANEL_BOX;
         lowerPanel.images[0].color = UPPER_PANEL_BOX;
         StartCoroutine(UpdateWordListCRT());
-        headersVisible[1] = false;
+        headersVisible[(int)WordHeader.QuizAnswer] = false;
         HideButtons(false);
     }
 
@@ -1222,7 +1222,7 @@ public class DBManager : App
         viewingList = null;
         upperPanel.images[0].color = UPPER_PANEL_QUIZ;
         lowerPanel.images[0].color = UPPER_PANEL_QUIZ;
-        headersVisible[1] = true;
+        headersVisible[(int)WordHeader.QuizAnswer] = true;
         StartCoroutine(UpdateWordListCRT());
         HideButtons(true);
     }
@@ -1248,7 +1248,7 @@ public class DBManager : App
         viewingQuiz = null;
         upperPanel.images[0].color = UPPER_PANEL_LIST;
         lowerPanel.images[0].color = UPPER_PANEL_LIST;
-        headersVisible[1] = false;
+        headersVisible[(int)WordHeader.QuizAnswer] = false;
         StartCoroutine(UpdateWordListCRT());
         HideButtons(true);
     }

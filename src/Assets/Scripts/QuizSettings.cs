@@ -122,8 +122,8 @@ public class QuizSettings : App {
 		base.StartCall(wc);
 
 		// initialize to default values
-		AskOptionTabClicked(0);
-		AnswerOptionTabClicked(0);
+		AskOptionTabClicked(ASK_ALPHA);
+		AnswerOptionTabClicked(ANS_WORD);
 
 		config = new QuizSettingsProfile();
 		quickConfig = new QuizSettingsProfile();
@@ -542,7 +542,7 @@ public class QuizSettings : App {
 		}
 
 		if (qnOptSelected >= 0 && qnOptSelected == ind) { // doubleclick off
-			qnOptSelected = -1;
+			qnOptSelected = QN_NULL;
 			if (qnAmountSelected >= 0) {
 				qnOptTabs[qnAmountSelected].image.color = BUTTON_IDLE_COLOR;
 				qnAmountSelected = QN_NULL;

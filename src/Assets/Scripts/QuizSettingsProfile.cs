@@ -29,11 +29,11 @@ public class QuizSettingsProfile {
 		totalTime = 0;
 		answerTime = 0;
 
-		wrongPerAns = 3;
-		wrongPerQuiz = 0;
+		wrongPerAns = QuizSettings.DEFAULT_WRONG_ANS;
+		wrongPerQuiz = QuizSettings.DEFAULT_WRONG_QUIZ;
 
-		hintPerAns = 2;
-		hintPerQuiz = 0;
+		hintPerAns = QuizSettings.DEFAULT_HINT_ANS;
+		hintPerQuiz = QuizSettings.DEFAULT_HINT_QUIZ;
 
 		allowHints = true;
 		allowMark = true;
@@ -41,11 +41,11 @@ public class QuizSettingsProfile {
 		allowWrong = true;
 		randomPhony = false;
 
-		askOption = 0;
-		answerOption = 0;
+		askOption = QuizSettings.ASK_ALPHA;
+		answerOption = QuizSettings.ANS_WORD;
 
-		questionPriority = -1;
-		questionPriorityAmount = -1;
+		questionPriority = QuizSettings.QN_NULL;
+		questionPriorityAmount = QuizSettings.QN_NULL;
 	}
 
 }

@@ -774,13 +774,13 @@ public class Word
     {
         if (rank > 0)
         {
-            if (rank < 10)
+            if (rank < Listbox.NUM_RANKS)
             {
                 score = box.ranks[rank];
             }
             else
             {
-                score = box.ranks[9];
+                score = box.ranks[Listbox.NUM_RANKS - 1];
             }
         }
         else

@@ -99,7 +99,7 @@ public class WordCrow : MonoBehaviour
 
     public static string[] ALL_DIRECTORIES =
     {
-        "/Settings/", "/Listboxes/", "/Databases/", "/Tilebags/", "/Boards/"
+        SETTINGS_FOLDER, LISTBOXES_FOLDER, DATABASES_FOLDER, TILEBAGS_FOLDER, BOARDS_FOLDER
     };
     private int NUM_DIRECTORIES;
 
@@ -109,8 +109,8 @@ public class WordCrow : MonoBehaviour
     public const string DICTIONARY_HASHTAG = "#-WordCrowDict";
 
     public const char NEWLINE = '\n';
-    public const char TICK_CHAR = (char)79;
-    public const char CROSS_CHAR = (char)88;
+    public const char TICK_CHAR = 'O';
+    public const char CROSS_CHAR = 'X';
     public const char SEPARATOR = '_';
     public const char SUB_SEPARATOR = ',';
     public const char WILDCARD = '?';

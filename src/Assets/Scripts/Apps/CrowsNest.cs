@@ -113,10 +113,10 @@ public class CrowsNest : App {
         switch (str) {
 
             case DBMANAGER:
-                ind = 0;
+                ind = WordCrow.DB_MANAGER;
                 break;
             case LISTBOX_MANAGER:
-                ind = 5;
+                ind = WordCrow.LISTBOX_MANAGER;
                 consumeCurrent = false;
                 break;
             case QUIZZER:
@@ -124,27 +124,27 @@ public class CrowsNest : App {
                     ind = -1;
                     break;
                 }
-                ind = 2;
+                ind = WordCrow.QUIZ_SETTINGS;
                 consumeCurrent = false;
                 break;
             case SCORESHEET:
-                ind = 6;
+                ind = WordCrow.SCORESHEET;
                 break;
             case WORD_JUDGE:
                 if (!dbLoaded) {
                     ind = -1; break;
                 }
-                ind = 7;
+                ind = WordCrow.WORD_JUDGE;
                 consumeCurrent = false;
                 break;
             case LOST_SLOT_LOTS:
-                ind = 8;
+                ind = WordCrow.LOST_SLOT_LOTS;
                 break;
             case CHESSWORDS:
-                ind = 9;
+                ind = WordCrow.CHESSWORDS;
                 break;
             case TILEBAG_EDITOR:
-                ind = 12;
+                ind = WordCrow.TILEBAG_EDITOR;
                 consumeCurrent = false;
                 break;
             case DICTIONARY:
@@ -152,15 +152,15 @@ public class CrowsNest : App {
                     ind = -1;
                     break;
                 }
-                ind = 15;
+                ind = WordCrow.DICTIONARY;
                 consumeCurrent = false;
                 break;
             case DIGITAL_CLOCK:
-                ind = 14;
+                ind = WordCrow.DIGITAL_CLOCK;
                 consumeCurrent = false;
                 break;
             case BOARD_EDITOR:
-                ind = 13;
+                ind = WordCrow.BOARD_EDITOR;
                 consumeCurrent = false;
                 break;
         }

@@ -96,7 +96,7 @@ public class ListboxManager : App
 
         //Assigning the rank bars and their inputs and such
 
-        NUM_RANKS = 10;
+        NUM_RANKS = Listbox.NUM_RANKS;
         NUM_SETTINGS = settingsInputs.Count;
 
         rankBars = new GUIObject[NUM_RANKS];
@@ -695,7 +695,7 @@ public class ListboxManager : App
         if(listbox != null)
         {
             wordCrow.SetActiveListbox(listbox);
-            wordCrow.OpenApp(2);
+            wordCrow.OpenApp(WordCrow.QUIZ_SETTINGS);
         }
         yield return null;
     }

@@ -459,15 +459,15 @@ public class LostSlotLots : App{
 				});
 				break;
 				case "UpgradeBox":
-				upgradeBoxes = new GUIObject[3];
-				slotUpgrades = new SlotUpgrade[3];
+				upgradeBoxes = new GUIObject[NUM_UPGRADES];
+				slotUpgrades = new SlotUpgrade[NUM_UPGRADES];
 				upgradeBoxes[0] = go;
-				for(int j=1; j<3; j++){
+				for(int j=1; j<NUM_UPGRADES; j++){
 					GameObject newButton = Instantiate(upgradeBoxes[0].gameObject,upgradeBoxes[0].rects[0].parent);
 					upgradeBoxes[j] = newButton.GetComponent<GUIObject>();
 					upgradeBoxes[j].rects[0].anchoredPosition = new Vector2(upgradeBoxes[0].rects[0].sizeDelta.x*j,0);
 				}
-				for(int j=0; j<3; j++){
+				for(int j=0; j<NUM_UPGRADES; j++){
 					int ind = j;
 					upgradeBoxes[j].buttons[0].onClick.AddListener(()=>{
 						UpgradeBoxClicked(ind);

@@ -102,11 +102,11 @@ public class Scoresheet : App
 
         clearButton.buttons[0].onClick.AddListener(() => { ClearScoresheet(); });
 
-        judgeButton.buttons[0].onClick.AddListener(() => { wordCrow.OpenApp(7, false, true); });
+        judgeButton.buttons[0].onClick.AddListener(() => { wordCrow.OpenApp(WordCrow.WORD_JUDGE, false, true); });
 
         deleteRowButton.buttons[0].onClick.AddListener(() => { ToggleDeletion(); });
 
-        nestButton.buttons[0].onClick.AddListener(() => { wordCrow.OpenApp(10, true, false); });
+        nestButton.buttons[0].onClick.AddListener(() => { wordCrow.OpenApp(WordCrow.CROWS_NEST, true, false); });
 
         numberBoxAdd.buttons[0].onClick.AddListener(() => { AddRow(); });
         moveBoxAddLeft.buttons[0].onClick.AddListener(() => { AddRow(); });

@@ -917,7 +917,7 @@ public class Quizzer : App
         switch(code){
             case QUIZCOMP_BACK: //Back
                 quizComplete.Active(false);
-                wordCrow.OpenApp(0, true, false);
+                wordCrow.OpenApp(WordCrow.DB_MANAGER, true, false);
                 //Go back!
             break;
             case QUIZCOMP_REGEN: //New
