@@ -90,7 +90,6 @@ public class DBManager : App
     // Table Functionality
     [Header("Table")]
     private float wordColumnHeaderHeight;
-    [Header("Table")]
     private float wordRowHeight;
     private const float wordColumnPadding = 16f;
     private List<GUIObject> wordColumns;
@@ -105,7 +104,6 @@ public class DBManager : App
     // Filter objects
     [Header("Filters")]
     private List<SearchFilterBox> filterBoxes;
-    [Header("Filters")]
     private List<SearchFilterBox> filterBoxPool;
     private List<SearchFilter> filters;
     private List<SearchFilterGroup> filterGroups;
@@ -169,11 +167,8 @@ public class DBManager : App
 
     [Header("Constants")]
     public const int FILE_WORDS = 0;
-    [Header("Constants")]
     public const int FILE_DEF = 1;
-    [Header("Constants")]
     public const int FILE_TAG = 2;
-    [Header("Constants")]
     public const int FILE_ORDER = 3;
 
     public const int BAR_LOAD = 0;
@@ -332,12 +327,10 @@ public class DBManager : App
         dbSettingsSave.buttons[0].onClick.AddListener(delegate { SaveSettings(); });
 
         {
-            RectTransform rect;
             wordRowHeight = headers[0].texts[0].preferredHeight;
-            rect = wordViewHighlight;
-            var tempSize = rect.sizeDelta;
+            var tempSize = wordViewHighlight.sizeDelta;
             tempSize.y = wordRowHeight;
-            rect.sizeDelta = tempSize;
+            wordViewHighlight.sizeDelta = tempSize;
             HideWordHighlight();
 
             rowSelected = -1;
@@ -521,9 +514,7 @@ public class DBManager : App
 
     public void DBSettingsButtonClicked(GUIObject button)
     {
-        string s = button.name;
-
-        switch (s)
+        switch (button.name)
         {
             case "AddAnagrams":
                 setting_addAnagramListbox = !setting_addAnagramListbox;
@@ -1138,8 +1129,7 @@ public class DBManager : App
 
     public IEnumerator PerformSearchCRT()
     {
-        const string msg = "Performing Search..";
-        UpdateProgressDialog("Searching...", 0f, msg);
+        UpdateProgressDialog("Searching...", 0f, "Performing Search..");
         fullWordList.Clear();
         if (viewingDB != null)
         {

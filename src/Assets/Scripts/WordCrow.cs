@@ -42,15 +42,10 @@ public class WordCrow : MonoBehaviour
 
     [Header("Layers")]
     public RectTransform layerApp;
-    [Header("Layers")]
     public RectTransform layerGames;
-    [Header("Layers")]
     public RectTransform layerFocusedApp;
-    [Header("Layers")]
     public RectTransform layerOverlay;       // Overlays
-    [Header("Layers")]
     public RectTransform layerFocusedOverlay;// Overlays
-    [Header("Layers")]
     public RectTransform layerDialog;        // Toasts, Alerts
 
     // A list of all programs
@@ -134,7 +129,6 @@ public class WordCrow : MonoBehaviour
 
     [Header("User Profile")]
     private float playtime;
-    [Header("User Profile")]
     private float sessionTime;
 
 
@@ -597,11 +591,8 @@ public class WordCrow : MonoBehaviour
                 int index = UnityEngine.Random.Range(0, quizzingWordList.Count);
 
                 Word word = quizzingWordList[index];
-                string realWord = word.word;
 
                 quizzingWordList.RemoveAt(index);
-
-                string alphagram = word.alphagram;
 
                 Alphagram theAlphagram = word.linkedAlphagram;
 
@@ -634,12 +625,11 @@ public class WordCrow : MonoBehaviour
 
     public IEnumerator FindWordsCRT(WordDB db, List<Word> searchResults, List<SearchFilterGroup> groups = null)
     {
-        List<Word> resultsList = searchResults;
-        resultsList.Clear();
+        searchResults.Clear();
 
         if (groups == null && db.fullWordList.Count > 0)
         {
-            resultsList.AddRange(db.fullWordList);
+            searchResults.AddRange(db.fullWordList);
             yield return null;
         }
         else

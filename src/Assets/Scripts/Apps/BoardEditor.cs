@@ -113,7 +113,7 @@ public class BoardEditor : App {
                 defaultButtons[i] = button;
                 button.Active(true);
                 button.index = i;
-                button.rects[0].anchoredPosition = new Vector2((i%width) * defaultButtonSize.x, (int)(i/width) * defaultButtonSize.y);
+                button.rects[0].anchoredPosition = new Vector2((i%width) * defaultButtonSize.x, (i/width) * defaultButtonSize.y);
 
                 int ind = i;
 

@@ -517,7 +517,7 @@ public class ListboxManager : App
             listboxes[i].listboxIndex = i;
         }
         Vector2 size = listboxView.rects[1].sizeDelta;
-        size.y = listboxBarHeight * (int)(listboxes.Count);
+        size.y = listboxBarHeight * listboxes.Count;
         listboxView.rects[1].sizeDelta = size;
 
         //If we have too many bars active, we loop through them and turn them off
@@ -653,8 +653,7 @@ public class ListboxManager : App
 
     public void SyncSettings(TMP_InputField field, int val = -1)
     {
-        string name = field.name;
-        switch(name)
+        switch(field.name)
         {
             case "correct_correct": if(val < 0) { field.text = activeListbox.correctAnswers.ToString(); } else { activeListbox.correctAnswers = val; } break;
             case "correct_rank": if (val < 0) { field.text = activeListbox.correctRank.ToString(); } else { activeListbox.correctRank = val; } break;

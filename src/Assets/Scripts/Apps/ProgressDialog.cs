@@ -26,7 +26,7 @@ public class ProgressDialog : App{
 			switch(go.name){
 				case "ProgressDialog":
 				progressDialog = go;
-				progressBar = (RectTransform)progressDialog.rects[1];
+				progressBar = progressDialog.rects[1];
 				progressText = progressDialog.texts[1];
 				progressTitle = progressDialog.texts[0];
 				progressBack = progressDialog.buttons[0];

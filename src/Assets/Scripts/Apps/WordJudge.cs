@@ -81,7 +81,7 @@ public class WordJudge : App
 
 		bool flag;
 		if (wordInput.text.Contains("\n"))
-			flag = wordCrow.CheckWord(wordInput.text.Split('\n')) == true;
+			flag = wordCrow.CheckWord(wordInput.text.Split('\n'));
 		else
 			flag = wordCrow.CheckWord(wordInput.text) != null;
 

@@ -185,7 +185,7 @@ public class Quizzer : App
         for(int i = 0; i < numHistoryBars; i++){
             hb = Instantiate(historyBarPrefab.gameObject, workspace.rects[1]).GetComponent<GUIObject>();
             historyBars.Add(hb);
-            hb.rects[0].anchoredPosition = new Vector2(i%historyBarCols*historyBarSize.x, -(int)(i/historyBarCols)*historyBarSize.y);
+            hb.rects[0].anchoredPosition = new Vector2(i%historyBarCols*historyBarSize.x, -(i/historyBarCols)*historyBarSize.y);
             int ind = i;
             hb.buttons[0].onClick.AddListener(()=>{HistoryBarClicked(ind);});
             if(i%3 == 0){
@@ -705,9 +705,9 @@ public class Quizzer : App
                 break;
                 default:
                     if(len%3 != 0){
-                        ret = 1 + (int)(len / 3);
+                        ret = 1 + len / 3;
                     }else{
-                        ret = (int)(len / 3);
+                        ret = len / 3;
                     }
                 break;
             }

@@ -311,7 +311,7 @@ public class Utility : MonoBehaviour
         double hours = span.TotalHours;
         if (hours > 0)
         {
-            return (int)Mathf.FloorToInt((int)hours);
+            return Mathf.FloorToInt((int)hours);
         }
         return 0;
     }
