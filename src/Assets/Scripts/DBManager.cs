@@ -376,8 +376,8 @@ public class DBManager : App
             {
                 StreamReader reader = File.OpenText(settingsFilepath);
 
-                int holder2 = int.Parse(reader.ReadLine());
-                for (int i = 0; i < holder2; i++)
+                int headerCount = int.Parse(reader.ReadLine());
+                for (int i = 0; i < headerCount; i++)
                 {
                     string s = reader.ReadLine();
                     if (i < NUM_HEADERS && s != null && s.Length > 0)
@@ -1304,7 +1304,7 @@ public class DBManager : App
 
         bool ascend = true;
         bool whiteText = true;
-        int k = fullWordList.Count;
+        int wordCount = fullWordList.Count;
         if (headerSelected > -1)
         {
             if (lastSortUsed != headerSelected)
@@ -1373,9 +1373,9 @@ public class DBManager : App
         {
             viewIndStart = 0;
         }
-        else if (viewIndStart > k - viewAmount)
+        else if (viewIndStart > wordCount - viewAmount)
         {
-            viewIndStart = k - viewAmount;
+            viewIndStart = wordCount - viewAmount;
             if(viewIndStart <= 0)
             {
                 viewIndStart = 0;
@@ -1383,9 +1383,9 @@ public class DBManager : App
         }
 
         viewIndEnd = viewAmount + viewIndStart;
-        if (viewIndEnd > k)
+        if (viewIndEnd > wordCount)
         {
-            viewIndEnd = k;
+            viewIndEnd = wordCount;
         }
 
         for (int j = 0; j < headersVisible.Length; j++)
@@ -1450,7 +1450,7 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                s += fullWordList[k - 1 - i].alphagram; s += '\n';
+                                s += fullWordList[wordCount - 1 - i].alphagram; s += '\n';
                             }
                         }
                         break;
@@ -1466,7 +1466,7 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                s += fullWordList[k - 1 - i].word; s += '\n';
+                                s += fullWordList[wordCount - 1 - i].word; s += '\n';
                             }
                         }
                         break;
@@ -1482,7 +1482,7 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                s += (fullWordList[k - 1 - i].correct).ToString(); s += '\n';
+                                s += (fullWordList[wordCount - 1 - i].correct).ToString(); s += '\n';
                             }
                         }
                         break;
@@ -1498,7 +1498,7 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                s += (fullWordList[k - 1 - i].wrong).ToString(); s += '\n';
+                                s += (fullWordList[wordCount - 1 - i].wrong).ToString(); s += '\n';
                             }
                         }
                         break;
@@ -1514,7 +1514,7 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                s += (fullWordList[k - 1 - i].order).ToString(); s += '\n';
+                                s += (fullWordList[wordCount - 1 - i].order).ToString(); s += '\n';
                             }
                         }
                         break;
@@ -1530,7 +1530,7 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                s += (fullWordList[k - 1 - i].rank).ToString(); s += '\n';
+                                s += (fullWordList[wordCount - 1 - i].rank).ToString(); s += '\n';
                             }
                         }
                         break;
@@ -1546,7 +1546,7 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                s += (fullWordList[k - 1 - i].score).ToString(); s += '\n';
+                                s += (fullWordList[wordCount - 1 - i].score).ToString(); s += '\n';
                             }
                         }
                         break;
@@ -1562,7 +1562,7 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                s += (fullWordList[k - 1 - i].quizzed).ToString(); s += '\n';
+                                s += (fullWordList[wordCount - 1 - i].quizzed).ToString(); s += '\n';
                             }
                         }
                         break;
@@ -1579,7 +1579,7 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                s += (fullWordList[k - 1 - i].last).ToString(); s += '\n';
+                                s += (fullWordList[wordCount - 1 - i].last).ToString(); s += '\n';
                             }
                         }
                         break;
@@ -1602,7 +1602,7 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                if (fullWordList[k - 1 - i].removeBack)
+                                if (fullWordList[wordCount - 1 - i].removeBack)
                                 {
                                     s += "-";
                                 }
@@ -1632,7 +1632,7 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                if (fullWordList[k - 1 - i].removeFront)
+                                if (fullWordList[wordCount - 1 - i].removeFront)
                                 {
                                     s += "-";
                                 }
@@ -1662,9 +1662,9 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                if (fullWordList[k - 1 - i].front.Length > 0)
+                                if (fullWordList[wordCount - 1 - i].front.Length > 0)
                                 {
-                                    s += fullWordList[k - 1 - i].front;
+                                    s += fullWordList[wordCount - 1 - i].front;
                                 }
                                 else
                                 {
@@ -1693,9 +1693,9 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                if (fullWordList[k - 1 - i].back.Length > 0)
+                                if (fullWordList[wordCount - 1 - i].back.Length > 0)
                                 {
-                                    s += fullWordList[k - 1 - i].back;
+                                    s += fullWordList[wordCount - 1 - i].back;
                                 }
                                 else
                                 {
@@ -1724,7 +1724,7 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                if (fullWordList[k - 1 - i].quizAnswer)
+                                if (fullWordList[wordCount - 1 - i].quizAnswer)
                                 {
                                     s += "O";
                                 }
@@ -1754,9 +1754,9 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                if (fullWordList[k - 1 - i].tags.Length > 0)
+                                if (fullWordList[wordCount - 1 - i].tags.Length > 0)
                                 {
-                                    s += fullWordList[k - 1 - i].tags;
+                                    s += fullWordList[wordCount - 1 - i].tags;
                                 }
                                 else
                                 {
@@ -1784,9 +1784,9 @@ public class DBManager : App
                         {
                             for (i = viewIndStart; i < viewIndEnd; i++)
                             {
-                                if (fullWordList[k - 1 - i].definition.Length > 0)
+                                if (fullWordList[wordCount - 1 - i].definition.Length > 0)
                                 {
-                                    s += fullWordList[k - 1 - i].definition;
+                                    s += fullWordList[wordCount - 1 - i].definition;
                                 }
                                 else
                                 {
@@ -1930,8 +1930,8 @@ public class DBManager : App
             yield return wordCrow.wordbank.FileToList(strings, filepath);
             if (strings != null)
             {
-                int i = strings.Count;
-                if (i > 1)
+                int lineCount = strings.Count;
+                if (lineCount > 1)
                 {
                     Debug.Log(strings[0]);
                     if (strings[0] == "#-WordCrowList")
@@ -1960,7 +1960,7 @@ public class DBManager : App
                         {
                             viewingList.Clear();
                         }
-                        for (int j = 2; j < i; j++)
+                        for (int j = 2; j < lineCount; j++)
                         {
                             viewingList.Add(new Word(strings[j], headersVisible));
                         }

@@ -127,7 +127,7 @@ public class Dictionary : App
     public void SyncHistory(){
 
         int count = wordsChanged.Count;
-        int gap = (count+1)/2;
+        int leftCount = (count+1)/2;
 
         float heightOne = 0;
         float heightTwo = 0;
@@ -136,7 +136,7 @@ public class Dictionary : App
             DictionaryEntry entry = wordsChanged[i];
             GUIObject gui;
             RectTransform parent;
-            if(i<gap){
+            if(i<leftCount){
                 parent = leftPage;
             } else{
                 parent = rightPage;
@@ -187,7 +187,7 @@ public class Dictionary : App
             sd.y = defHeight+tagHeight+ENTRY_BOX_WORD_HEIGHT+ENTRY_BOX_GAP*2;
             gui.rects[0].sizeDelta = sd;
             ap = gui.rects[0].anchoredPosition;
-            if(i<gap){
+            if(i<leftCount){
                 ap.y = heightOne;
                 heightOne-=sd.y;
             } else{
@@ -367,18 +367,18 @@ public class Dictionary : App
 
             string compare = "#-WordCrowDict";
             if(line!=null && line.Count>0 && line[0].Equals(compare)){
-                int lineSize = int.Parse(line[1]);
-                DictionaryEntry[] savedEntries = new DictionaryEntry[lineSize];
-                for(int i =0;i<lineSize;i++){
+                int entryCount = int.Parse(line[1]);
+                DictionaryEntry[] savedEntries = new DictionaryEntry[entryCount];
+                for(int i =0;i<entryCount;i++){
                     savedEntries[i] = new DictionaryEntry(line[i+2]);
                 }
-                for(int i =0;i<lineSize;i++){
+                for(int i =0;i<entryCount;i++){
                     DictionaryEntry entry = savedEntries[i];
                     
-                    int procDict = wordStrings.IndexOf(entry.wordString);
-                    if(procDict>=0){
-                        wordsChanged[procDict].newDef = entry.newDef;
-                        wordsChanged[procDict].newTag = entry.newTag;
+                    int changedIndex = wordStrings.IndexOf(entry.wordString);
+                    if(changedIndex>=0){
+                        wordsChanged[changedIndex].newDef = entry.newDef;
+                        wordsChanged[changedIndex].newTag = entry.newTag;
                         if(activeWord!=null&&activeWord.word==entry.wordString){
                             SyncWord();
                         }

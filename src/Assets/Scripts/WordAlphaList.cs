@@ -224,10 +224,10 @@ public class WordAlphaListCondensed
         else
         {
             AlphagramListCondensed list = new AlphagramListCondensed(c);
-            WordListCondensed list2 = new WordListCondensed(c);
+            WordListCondensed wordList = new WordListCondensed(c);
             list.Add(a);
             alphaLists.Add(list);
-            lists.Add(list2);
+            lists.Add(wordList);
             chars.Add(c);
         }
     }
@@ -246,10 +246,10 @@ public class WordAlphaListCondensed
         else
         {
             AlphagramListCondensed list = new AlphagramListCondensed(c);
-            WordListCondensed list2 = new WordListCondensed(c);
+            WordListCondensed wordList = new WordListCondensed(c);
             list.Add(a);
             alphaLists.Add(list);
-            lists.Add(list2);
+            lists.Add(wordList);
             chars.Add(c);
             return true;
         }
@@ -667,10 +667,10 @@ public class Word
         value = w.value;
     }
 
-    public void Answer(bool b, Listbox box = null)
+    public void Answer(bool isCorrect, Listbox box = null)
     {
-        quizAnswer = b;
-        if (b)
+        quizAnswer = isCorrect;
+        if (isCorrect)
         {
             correct++;
         }
@@ -683,8 +683,8 @@ public class Word
         skipped = false;
         if (box != null)
         {
-            bool r = box.resetScore;
-            if (b)
+            bool rescore = box.resetScore;
+            if (isCorrect)
             {
                 runningCorrect++;
                 if (box.correctAnswers > 0 && box.correctRank > 0)
@@ -693,7 +693,7 @@ public class Word
                     {
                         runningCorrect -= box.correctAnswers;
                         rank += box.correctRank;
-                        r = true;
+                        rescore = true;
                     }
                 }
             }
@@ -706,18 +706,18 @@ public class Word
                     {
                         runningWrong -= box.wrongAnswers;
                         rank -= box.wrongRank;
-                        r = true;
+                        rescore = true;
                     }
                 }
             }
-            if (r)
+            if (rescore)
             {
                 UpdateScore(box);
             }
         }
         else
         {
-            if (b)
+            if (isCorrect)
             {
                 rank++;
             }
@@ -953,7 +953,7 @@ public class Word
     public void LoadString(string str, bool[] headersVisible)
     {
         char c = '_';
-        string[] str2 = str.Split(c);
+        string[] strings = str.Split(c);
         int i;
         int j = 0;
         for (i = 0; i < headersVisible.Length; i++)
@@ -963,13 +963,13 @@ public class Word
                 switch ((WordHeader)i)
                 {
                     case WordHeader.Alpha:
-                        alphagram = str2[j];
+                        alphagram = strings[j];
                         break;
                     case WordHeader.BHook:
-                        back = str2[j];
+                        back = strings[j];
                         break;
                     case WordHeader.BInner:
-                        if (str2[j][0] == '-')
+                        if (strings[j][0] == '-')
                         {
                             removeBack = true;
                         }
@@ -979,13 +979,13 @@ public class Word
                         }
                         break;
                     case WordHeader.Def:
-                        definition = str2[j];
+                        definition = strings[j];
                         break;
                     case WordHeader.FHook:
-                        front = str2[j];
+                        front = strings[j];
                         break;
                     case WordHeader.FInner:
-                        if (str2[j][0] == '-')
+                        if (strings[j][0] == '-')
                         {
                             removeFront = true;
                         }
@@ -995,14 +995,14 @@ public class Word
                         }
                         break;
                     case WordHeader.Last:
-                        lastString = str2[j];
+                        lastString = strings[j];
                         last = DateTime.Parse(lastString);
                         break;
                     case WordHeader.Order:
-                        order = Int32.Parse(str2[j]);
+                        order = Int32.Parse(strings[j]);
                         break;
                     case WordHeader.QuizAnswer:
-                        if (str2[j][0] == 'O')
+                        if (strings[j][0] == 'O')
                         {
                             quizAnswer = true;
                         }
@@ -1012,32 +1012,32 @@ public class Word
                         }
                         break;
                     case WordHeader.Rank:
-                        rank = Int32.Parse(str2[j]);
+                        rank = Int32.Parse(strings[j]);
                         break;
                     case WordHeader.Right:
-                        correct = Int32.Parse(str2[j]);
+                        correct = Int32.Parse(strings[j]);
                         break;
                     case WordHeader.Score:
-                        score = Int32.Parse(str2[j]);
+                        score = Int32.Parse(strings[j]);
                         break;
                     case WordHeader.Seen:
-                        quizzed = Int32.Parse(str2[j]);
+                        quizzed = Int32.Parse(strings[j]);
                         break;
                     case WordHeader.Tags:
-                        tags = str2[j];
+                        tags = strings[j];
                         break;
                     case WordHeader.Word:
-                        word = str2[j];
+                        word = strings[j];
                         break;
                     case WordHeader.Wrong:
-                        wrong = Int32.Parse(str2[j]);
+                        wrong = Int32.Parse(strings[j]);
                         break;
                     case WordHeader.Number:
                     default:
                         break;
                 }
                 j++;
-                if (j >= str2.Length)
+                if (j >= strings.Length)
                 {
                     break;
                 }
@@ -1094,63 +1094,63 @@ public class Word
     public void LoadString(string str, int type = 0)
     {
         char c = '_';
-        string[] str2 = str.Split(c);
+        string[] strings = str.Split(c);
         int i;
-        for (i = 0; i < str2.Length; i++)
+        for (i = 0; i < strings.Length; i++)
         {
             switch (i)
             {
                 case 0:
-                    word = str2[i];
+                    word = strings[i];
                     break;
                 case 1:
-                    front = str2[i];
+                    front = strings[i];
                     break;
                 case 2:
-                    back = str2[i];
+                    back = strings[i];
                     break;
                 case 3:
-                    alphagram = str2[i];
+                    alphagram = strings[i];
                     break;
                 case 4:
-                    removeFront = Boolean.Parse(str2[i]);
+                    removeFront = Boolean.Parse(strings[i]);
                     break;
                 case 5:
-                    removeBack = Boolean.Parse(str2[i]);
+                    removeBack = Boolean.Parse(strings[i]);
                     break;
                 case 6:
-                    definition = str2[i];
+                    definition = strings[i];
                     break;
                 case 7:
-                    tags = str2[i];
+                    tags = strings[i];
                     break;
                 case 8:
-                    quizzed = Int32.Parse(str2[i]);
+                    quizzed = Int32.Parse(strings[i]);
                     break;
                 case 9:
-                    correct = Int32.Parse(str2[i]);
+                    correct = Int32.Parse(strings[i]);
                     break;
                 case 10:
-                    wrong = Int32.Parse(str2[i]);
+                    wrong = Int32.Parse(strings[i]);
                     break;
                 case 11:
-                    last = DateTime.Parse(str2[i]);
-                    lastString = str2[i];
+                    last = DateTime.Parse(strings[i]);
+                    lastString = strings[i];
                     break;
                 case 12:
-                    rank = Int32.Parse(str2[i]);
+                    rank = Int32.Parse(strings[i]);
                     break;
                 case 13:
-                    score = Int32.Parse(str2[i]);
+                    score = Int32.Parse(strings[i]);
                     break;
                 case 14:
-                    order = Int32.Parse(str2[i]);
+                    order = Int32.Parse(strings[i]);
                     break;
                 case 15:
-                    runningCorrect = Int32.Parse(str2[i]);
+                    runningCorrect = Int32.Parse(strings[i]);
                     break;
                 case 16:
-                    runningWrong = Int32.Parse(str2[i]);
+                    runningWrong = Int32.Parse(strings[i]);
                     break;
                 default:
                     break;

@@ -578,13 +578,13 @@ public class WordCrow : MonoBehaviour
 
         UpdateProgressDialog("0 / " + numQuestions, 0.0f, title);
 
-        int num = 0;
+        int questionsAdded = 0;
 
         int updateSteps = 10;
 
         yield return UpdateActiveWordListCRT(refresh);
 
-        while (num < numQuestions)
+        while (questionsAdded < numQuestions)
         {
             if (quizzingWordList.Count > 0)
             {
@@ -598,11 +598,11 @@ public class WordCrow : MonoBehaviour
 
                 activeQuiz.AddQuestion(theAlphagram);
 
-                num++;
+                questionsAdded++;
 
-                if (num % updateSteps == 0)
+                if (questionsAdded % updateSteps == 0)
                 {
-                    UpdateProgressDialog(num + " / " + numQuestions, (1.0F * num) / numQuestions, title);
+                    UpdateProgressDialog(questionsAdded + " / " + numQuestions, (1.0F * questionsAdded) / numQuestions, title);
                     yield return null;
                 }
             }
@@ -614,7 +614,7 @@ public class WordCrow : MonoBehaviour
             }
         }
 
-        UpdateProgressDialog(num + " / " + numQuestions, .99f, title);
+        UpdateProgressDialog(questionsAdded + " / " + numQuestions, .99f, title);
         yield return halfSecondWait;
 
         OpenApp(quizzer, true);

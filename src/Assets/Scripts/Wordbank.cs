@@ -434,7 +434,7 @@ public class Wordbank : MonoBehaviour
 
         WordAlphaList list;
         int wordlength;
-        int linsertIndex;
+        int lengthIndex;
 
         step = 1000;
         int i = 0;
@@ -469,17 +469,17 @@ public class Wordbank : MonoBehaviour
 
             wordlength = str.Length;
 
-            linsertIndex = db.lengths.IndexOf(wordlength);
-            if (linsertIndex >= 0)
+            lengthIndex = db.lengths.IndexOf(wordlength);
+            if (lengthIndex >= 0)
             {
-                list = db.lists[linsertIndex];
+                list = db.lists[lengthIndex];
             }
             else
             {
                 list = new WordAlphaList(wordlength);
-                linsertIndex = db.InsertLength(wordlength);
-                db.lists.Insert(linsertIndex, list);
-                db.lengths.Insert(linsertIndex, wordlength);
+                lengthIndex = db.InsertLength(wordlength);
+                db.lists.Insert(lengthIndex, list);
+                db.lengths.Insert(lengthIndex, wordlength);
             }
             word = new Word();
             word.word = str;
@@ -530,13 +530,13 @@ public class Wordbank : MonoBehaviour
             list1 = db.lists[i - 1];
             list2 = db.lists[i];
 
-            int by = db.lengths[i - 1];
+            int len1 = db.lengths[i - 1];
             int len2 = db.lengths[i];
 
-            if (by == len2 - 1)
+            if (len1 == len2 - 1)
             {
                 Wordlist wlist;
-                Word wdb, baseWord;
+                Word shorterWord, baseWord;
                 char front, back;
                 int j, k, size;
                 for (k = 0; k < list2.lists.Count; k++)
@@ -554,19 +554,19 @@ public class Wordbank : MonoBehaviour
 
                         // remove back
                         string str1 = str.Substring(0, str.Length - 1);
-                        wdb = list1.FindWord(str1);
-                        if (wdb != null)
+                        shorterWord = list1.FindWord(str1);
+                        if (shorterWord != null)
                         {
-                            wdb.back += back;
+                            shorterWord.back += back;
                             baseWord.removeBack = true;
                         }
 
                         // remove front
                         string str2 = str.Substring(1);
-                        wdb = list1.FindWord(str2);
-                        if (wdb != null)
+                        shorterWord = list1.FindWord(str2);
+                        if (shorterWord != null)
                         {
-                            wdb.front += front;
+                            shorterWord.front += front;
                             baseWord.removeFront = true;
                         }
 

@@ -192,14 +192,14 @@ public class BoardEditor : App {
         }
     }
 
-    public void DeleteTilebag() {
+    public void DeleteBoard() {
     }
 
-    public void LoadTilebag() {
-        LoadTilebag(managerFilenameInput.text);
+    public void LoadBoard() {
+        LoadBoard(managerFilenameInput.text);
     }
 
-    public void LoadTilebag(string filename) {
+    public void LoadBoard(string filename) {
 
         if (filename.Length>0) {
 
@@ -252,27 +252,27 @@ public class BoardEditor : App {
         }
 
         for (int i = 0; i<savedBoards.Count; i++) {
-            GUIObject tile;
+            GUIObject savefileBox;
             GameObject obj;
             if (i < savefileBoxes.Count) {
-                tile = savefileBoxes[i];
-                obj = tile.gameObject;
+                savefileBox = savefileBoxes[i];
+                obj = savefileBox.gameObject;
             } else {
                 obj = Instantiate(savefileBoxPrefab.gameObject, managerScreen.rects[1]);
-                tile = obj.GetComponent<GUIObject>();
-                savefileBoxes.Add(tile);
+                savefileBox = obj.GetComponent<GUIObject>();
+                savefileBoxes.Add(savefileBox);
 
                 int ind = i;
 
-                tile.buttons[0].onClick.AddListener(delegate { ButtonClicked(ind, "S"); });
+                savefileBox.buttons[0].onClick.AddListener(delegate { ButtonClicked(ind, "S"); });
             }
             savedBoards[i].index = i;
-            tile.index = i;
+            savefileBox.index = i;
             obj.SetActive(true);
-            tile.texts[0].SetText(savedBoards[i].name);
-            tile.texts[1].SetText(savedBoards[i].date.ToString());
-            tile.images[0].gameObject.SetActive(false);
-            tile.rects[0].anchoredPosition = new Vector2(0, -savefileBoxHeight * i);
+            savefileBox.texts[0].SetText(savedBoards[i].name);
+            savefileBox.texts[1].SetText(savedBoards[i].date.ToString());
+            savefileBox.images[0].gameObject.SetActive(false);
+            savefileBox.rects[0].anchoredPosition = new Vector2(0, -savefileBoxHeight * i);
         }
         for (int i = savedBoards.Count; i < savefileBoxes.Count; i++) {
             savefileBoxes[i].Active(false);
@@ -345,8 +345,8 @@ public class BoardEditor : App {
                     managerFilenameInput = managerScreen.rects[2].GetComponent<TMPro.TMP_InputField>();
 
                     managerScreen.buttons[0].onClick.AddListener(delegate { OpenManager(false); });
-                    managerScreen.buttons[1].onClick.AddListener(delegate { DeleteTilebag(); });
-                    managerScreen.buttons[2].onClick.AddListener(delegate { LoadTilebag(); });
+                    managerScreen.buttons[1].onClick.AddListener(delegate { DeleteBoard(); });
+                    managerScreen.buttons[2].onClick.AddListener(delegate { LoadBoard(); });
                     managerScreen.buttons[3].onClick.AddListener(delegate { SaveBoard(managerFilenameInput.text); });
 
                     break;

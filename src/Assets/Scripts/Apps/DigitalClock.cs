@@ -483,8 +483,8 @@ public class DigitalClock : App
                 StreamReader reader = File.OpenText(settingsFilepath);
                 for(int i = 0; i < NUM_SETTINGS; i++)
                 {
-                    string file = reader.ReadLine();
-                    SetSetting(i,float.Parse(file));
+                    string line = reader.ReadLine();
+                    SetSetting(i,float.Parse(line));
                     settingsInputs[i].text = GetSetting(i).ToString();
                 }
                 reader.Close();

@@ -118,8 +118,8 @@ public class ListboxManager : App
             rankBars[i].rects[0].anchoredPosition = new Vector2(rankBarSize.x * (i % RANK_BARS_COLUMNS), -rankBarSize.y * (i / RANK_BARS_COLUMNS));
             rankBars[i].texts[0].SetText("Rank " + (i+1) + " : Entry Score = ");
         }
-        int NUM = NUM_RANKS - 1;
-        rankBars[NUM].texts[0].SetText("Rank " + (NUM+1) + "+ : Entry Score = ");
+        int lastRank = NUM_RANKS - 1;
+        rankBars[lastRank].texts[0].SetText("Rank " + (lastRank+1) + "+ : Entry Score = ");
 
 
 

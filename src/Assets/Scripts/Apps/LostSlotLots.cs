@@ -73,7 +73,7 @@ public class LostSlotLots : App{
 
 
 	//Word Row View
-	private GUIObject hightlightPrefab;
+	private GUIObject highlightPrefab;
 	private GUIObject wordRowPrefab;
 	private GUIObject wordView;
 	private List<GUIObject> highlights;

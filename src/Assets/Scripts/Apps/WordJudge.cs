@@ -79,17 +79,17 @@ public class WordJudge : App
 	{
 		wordInput.text = wordInput.text.ToUpper();
 
-		bool flag;
+		bool isValid;
 		if (wordInput.text.Contains("\n"))
-			flag = wordCrow.CheckWord(wordInput.text.Split('\n'));
+			isValid = wordCrow.CheckWord(wordInput.text.Split('\n'));
 		else
-			flag = wordCrow.CheckWord(wordInput.text) != null;
+			isValid = wordCrow.CheckWord(wordInput.text) != null;
 
 		resultScreen.texts[0].SetText(wordInput.text);
 		resultScreen.SetAlpha(0);
 		resultScreen.buttons[0].gameObject.SetActive(false);
 		resultScreen.Active(true);
-		if (flag)
+		if (isValid)
 		{
 			resultScreen.images[0].color = Color.green;
 			resultScreen.texts[1].SetText(VALID_TEXT);

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class WordViewer : App
 {
     GUIObject wordViewer;
-    GUIObject wordHeader, leftArea, correctArea;
+    GUIObject wordHeader, leftArea, rightArea;
     GUIObject alphagram, frontHook, backHook, tally, lastSeen;
     GUIObject definition, tag;
     GUIObject rank, score;
@@ -58,7 +58,7 @@ public class WordViewer : App
                     leftArea = o;
                     break;
                 case "RightArea":
-                    correctArea = o;
+                    rightArea = o;
                     break;
                 case "Alphagram":
                     alphagram = o;
@@ -119,16 +119,16 @@ public class WordViewer : App
         StartupCall();
         displayedWord = word;
 
-        string word2 = word.word;
+        string headerText = word.word;
         if (word.removeFront)
         {
-            word2 = "-" + word2;
+            headerText = "-" + headerText;
         }
         if (word.removeBack)
         {
-            word2 = word2 + "-";
+            headerText = headerText + "-";
         }
-        wordHeader.texts[0].SetText(word2);
+        wordHeader.texts[0].SetText(headerText);
         alphagram.texts[1].SetText(word.alphagram);
         frontHook.texts[1].SetText(word.front);
         backHook.texts[1].SetText(word.back);

@@ -17,7 +17,7 @@ public class Dragger : MonoBehaviour
 
     [HideInInspector] public Transform dragPrevParent;
     [HideInInspector] public Vector2 tileSize, squareSize, rackTileSize, dragTileSize;
-    [HideInInspector] public Vector2 dragPrevSize, dragpPrevPosition;
+    [HideInInspector] public Vector2 dragPrevSize, dragPrevPosition;
 
     [HideInInspector] public List<DragTile> placedTiles;
 
@@ -42,7 +42,7 @@ public class Dragger : MonoBehaviour
                         dragging = tile;
                         dragging.image.raycastTarget = false;
                         dragPrevSize = tile.rect.sizeDelta;
-                        dragpPrevPosition = tile.rect.anchoredPosition;
+                        dragPrevPosition = tile.rect.anchoredPosition;
                         dragPrevParent = tile.rect.parent;
                         dragging.rect.SetParent(dragParent, true);
                         dragging.rect.sizeDelta = dragTileSize;
@@ -70,8 +70,8 @@ public class Dragger : MonoBehaviour
     {
         if (dragging != null)
         {
-            Vector2 diff = Input.mousePosition;
-            dragging.rect.anchoredPosition = new Vector2(diff.x, diff.y) - dragTileSize / 2;
+            Vector2 mousePos = Input.mousePosition;
+            dragging.rect.anchoredPosition = mousePos - dragTileSize / 2;
             if (Input.GetMouseButtonUp(0))
             {
                 bool canplace = false;
@@ -101,7 +101,7 @@ public class Dragger : MonoBehaviour
                     // return to original position
                     dragging.rect.sizeDelta = dragPrevSize;
                     dragging.rect.SetParent(dragPrevParent, false);
-                    dragging.rect.anchoredPosition = dragpPrevPosition;
+                    dragging.rect.anchoredPosition = dragPrevPosition;
                 }
                 dragging.image.raycastTarget = true;
                 dragging = null;

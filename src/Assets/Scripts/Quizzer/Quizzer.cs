@@ -503,18 +503,18 @@ public class Quizzer : App
                         dividerBlocker.gameObject.SetActive(true);
                         result = 0;
                         marked = 0;
-                        Word b = FindClosestAnswer();
-                        if(b != null){
-                            b.Skipped();
-                            ShiftWord(b);
-                            SyncWord(b.word);
+                        Word skippedWord = FindClosestAnswer();
+                        if(skippedWord != null){
+                            skippedWord.Skipped();
+                            ShiftWord(skippedWord);
+                            SyncWord(skippedWord.word);
                             ansAnags++;
                             if(activeProfile.hideNumAns){
                                 numAnagramText.SetText("Anagrams: " + ansAnags + " / ???");
                             }else{
                                 numAnagramText.SetText("Anagrams: " + ansAnags + " / " + numAnags);
                             }
-                            AddHistory(b.HistoryString(), STATUS_SKIP);
+                            AddHistory(skippedWord.HistoryString(), STATUS_SKIP);
                             yield return CorrectResultCRT(false);
                             ReturnTiles();
                         }
@@ -984,23 +984,23 @@ public class Quizzer : App
         Vector2 v = quizComplete.rects[2].sizeDelta;
         v.y = quizComp_WordColumn.preferredHeight;
         quizComplete.rects[2].sizeDelta = v;
-        float v1 = v.y;
+        float wordColHeight = v.y;
         v = quizComplete.rects[3].sizeDelta;
         v.y = quizComp_ResultColumn.preferredHeight;
         quizComplete.rects[3].sizeDelta = v;
-        float v2 = v.y;
+        float resultColHeight = v.y;
         v = quizComplete.rects[1].sizeDelta;
         //Sync their heights
-        if(v1 > v2){
-            quizComplete.rects[3].localScale = new Vector3(1, v1/v2, 1);
-            v.y = v1;
+        if(wordColHeight > resultColHeight){
+            quizComplete.rects[3].localScale = new Vector3(1, wordColHeight/resultColHeight, 1);
+            v.y = wordColHeight;
         }else{
-            if(v1 <= 0){
+            if(wordColHeight <= 0){
                 quizComplete.rects[3].localScale = Vector3.one;
             }else{
-                quizComplete.rects[3].localScale = new Vector3(1, v2/v1, 1);
+                quizComplete.rects[3].localScale = new Vector3(1, resultColHeight/wordColHeight, 1);
             }
-            v.y = v2;
+            v.y = resultColHeight;
         }
         quizComplete.rects[1].sizeDelta = v;
     }
@@ -1033,20 +1033,20 @@ public class Quizzer : App
                 int c = 0;
                 int index = 0;
                 int best = -1;
-                int num = 0;
+                int matches = 0;
                 string ans = activeQuestion.words[0].word;
                 string comp = answerWord;
                 for(int i = 0; i < ct; i++){
-                    num = 0;
+                    matches = 0;
                     ans = activeQuestion.words[i].word;
                     for(c = 0; c < comp.Length; c++){
                         if(comp[c] == ans[c]){
-                            num++;
+                            matches++;
                         }
                     }
-                    if(num > best){
+                    if(matches > best){
                         index = i;
-                        best = num;
+                        best = matches;
                     }
                 }
                 return activeQuestion.words[index];
@@ -1059,26 +1059,26 @@ public class Quizzer : App
         return null;
     }
     public void AddOne(Word w, string ans){
-        string rack = w.word;
+        string target = w.word;
         answerWord = "";
-        bool match = false;
+        bool mismatch = false;
         for(int i = 0; i < ans.Length; i++){
-            if(ans[i] == rack[i]){
+            if(ans[i] == target[i]){
                 answerWord += ans[i];
             }else{
-                answerWord += rack[i];
-                match = true;
+                answerWord += target[i];
+                mismatch = true;
                 break;
             }
         }
-        if(!match){
-            answerWord += rack[answerWord.Length];
+        if(!mismatch){
+            answerWord += target[answerWord.Length];
         }
         SyncWord(answerWord);
     }
-    public void AddHistory(string str, int sta){
+    public void AddHistory(string str, int status){
         historyStrings.Add(str);
-        historyStatuses.Add(sta);
+        historyStatuses.Add(status);
         SyncHistory();
     }
     public void SyncHistory(){

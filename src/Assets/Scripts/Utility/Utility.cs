@@ -31,27 +31,27 @@ public class Utility : MonoBehaviour
 
         if (stretch)
         {
-                float moveslotup = 0f;
-                float movedown = 0f;
+                float extraHeight = 0f;
+                float extraWidth = 0f;
 
             width *= ratio;
             height *= ratio;
 
                 if (height < hi)
                 {
-                    moveslotup = (hi - height) / ratio;
+                    extraHeight = (hi - height) / ratio;
                 }
                 if (width < wid)
                 {
-                    movedown = (wid - width) / ratio;
+                    extraWidth = (wid - width) / ratio;
                 }
 
 
-                if (moveslotup != 0 || movedown != 0)
+                if (extraHeight != 0 || extraWidth != 0)
                 {
                     Vector2 rD = resizer.sizeDelta;
-                    rD.x += movedown;
-                    rD.y += moveslotup;
+                    rD.x += extraWidth;
+                    rD.y += extraHeight;
                     resizer.sizeDelta = rD;
                     Debug.Log(rD);
                 }
@@ -539,13 +539,13 @@ public class Utility : MonoBehaviour
 
     public static IEnumerator Fadein(Image image, float alp = 1f, float speed = 1f) //increase alpha to alp 
     {
-        var Color = image.color;
-        while (Color.a < alp)
+        var color = image.color;
+        while (color.a < alp)
         {
-            Color.a += speed * Time.deltaTime;
-            if (Color.a >= alp)
-                Color.a = alp;
-            image.color = Color;
+            color.a += speed * Time.deltaTime;
+            if (color.a >= alp)
+                color.a = alp;
+            image.color = color;
             yield return null;
 
         }
@@ -554,13 +554,13 @@ public class Utility : MonoBehaviour
 
     public static IEnumerator Fadeout(Image image, float alp = 0f, float speed = 1f) //decrease alpha to alp 
     {
-        var Color = image.color;
-        while (Color.a > alp)
+        var color = image.color;
+        while (color.a > alp)
         {
-            Color.a -= speed * Time.deltaTime;
-            if (Color.a <= alp)
-                Color.a = alp;
-            image.color = Color;
+            color.a -= speed * Time.deltaTime;
+            if (color.a <= alp)
+                color.a = alp;
+            image.color = color;
             yield return null;
 
         }
@@ -569,27 +569,27 @@ public class Utility : MonoBehaviour
 
     public static IEnumerator MoveTo(RectTransform rect, Vector2 target, float speed = 1f)
     {
-        Vector2 c1 = rect.anchoredPosition; //vectors
-        var movex = target.x - c1.x; //direction
-        var movey = target.y - c1.y; //direction
+        Vector2 pos = rect.anchoredPosition; //vectors
+        var movex = target.x - pos.x; //direction
+        var movey = target.y - pos.y; //direction
         movex *= speed;
         movey *= speed;
 
         float time = 1f/speed;
         while (time > 0)
         {
-            c1.x += movex * Time.deltaTime;
-            c1.y += movey * Time.deltaTime;
+            pos.x += movex * Time.deltaTime;
+            pos.y += movey * Time.deltaTime;
 
             time -= Time.deltaTime;
 
             if (time <= 0)
             {
-                c1.x = target.x;
-                c1.y = target.y;
+                pos.x = target.x;
+                pos.y = target.y;
             }
 
-            rect.anchoredPosition = c1;
+            rect.anchoredPosition = pos;
             yield return null;
         }
         yield return null;
