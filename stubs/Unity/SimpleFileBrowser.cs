@@ -121,13 +121,12 @@ namespace SimpleFileBrowser
             return File.ReadAllText(path);
         }
 
-        // The text first, then the file: the order the scripts call them in.
-        public static void WriteTextToFile(string text, string path)
+        public static void WriteTextToFile(string path, string text)
         {
             File.WriteAllText(path, text);
         }
 
-        public static void AppendTextToFile(string text, string path)
+        public static void AppendTextToFile(string path, string text)
         {
             File.AppendAllText(path, text);
         }

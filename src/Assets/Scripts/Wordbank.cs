@@ -384,10 +384,10 @@ public class Wordbank : MonoBehaviour
         int maxSteps = 5000;
         if (SimpleFileBrowser.FileBrowserHelpers.FileExists(path))
         {
-            SimpleFileBrowser.FileBrowserHelpers.WriteTextToFile(list[0], path);
+            SimpleFileBrowser.FileBrowserHelpers.WriteTextToFile(path, list[0]);
             for (int i = 1; i < list.Count; i++)
             {
-                SimpleFileBrowser.FileBrowserHelpers.AppendTextToFile("\n" + list[i], path);
+                SimpleFileBrowser.FileBrowserHelpers.AppendTextToFile(path, "\n" + list[i]);
                 if (i % maxSteps == 0) yield return null;
             }
         }
