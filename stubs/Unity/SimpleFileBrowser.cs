@@ -31,8 +31,8 @@ namespace SimpleFileBrowser
         public static bool Success { get; private set; }
         public static string[] Result { get; private set; }
 
-        // Not the asset's API: whether a dialog is open, and whether it loads (else saves).
         public static bool IsOpen { get; private set; }
+        // Not the asset's API: whether the open dialog loads (else saves).
         public static bool IsLoadDialog { get; private set; }
 
         internal static void Reset()
