@@ -13,6 +13,12 @@ public class DatabaseTests
     {
         using Session s = new Session();
         s.Start();
+        // No words file picked yet: Generate makes nothing.
+        s.Driver.Click("CreateDBButton");
+        s.Driver.Type("NameInput", "Six");
+        s.Driver.Click("GenerateButton");
+        Assert.False(s.Shows("ProgressDialog"));
+        s.Driver.Click("CreateDB/BackButton");
         Create(s, "Six", Words, Definitions, Tags, new string[] { "6", "5", "4", "3", "2", "1" });
         Assert.Empty(Debug.exceptions);
         string[] files = Directory.GetFiles(s.Data("Databases", "Six")).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal).ToArray();
@@ -107,6 +113,10 @@ public class DatabaseTests
         s.Driver.Click("LEFT");
         s.Driver.Click("LEFT");
         Assert.Equal(("Viewing: 1 - 1000", "1", "ZZZZ"), (s.Text("ViewText"), Column(s, "#")[0], Column(s, "Word")[0]));
+        // Viewed again, the list is sorted by the header still marked.
+        s.Driver.Click("ViewBackButton");
+        View(s);
+        Assert.Equal(new string[] { "ZZZZ", "ZZ" }, Column(s, "Word").Take(2));
         Assert.Empty(Debug.exceptions);
     }
 
@@ -198,6 +208,15 @@ public class DatabaseTests
         s.Driver.Click("DBSettingsBack");
         Assert.Contains("Alpha", Headers(s));
         Assert.Equal(new string[] { "True", "True", "True", "True" }, File.ReadAllLines(s.Data("Settings", "DBSettings.txt")).Skip(18));
+
+        // A file cut short after the first setting: what it holds still shows.
+        File.WriteAllLines(s.Data("Settings", "DBSettings.txt"), saved.Take(19));
+        s.Start();
+        Load(s);
+        View(s);
+        s.Driver.Click("ViewSettingsButton");
+        Assert.Equal(0.3f, Alpha(s, "Alpha"), 3);
+        Assert.Equal(new string[] { "No", "Yes", "Yes", "Yes" }, Settings(s));
         Assert.Empty(Debug.exceptions);
     }
 
@@ -259,6 +278,10 @@ public class DatabaseTests
         s.Driver.Type("Order/Input", "");
         s.Driver.Click("ViewerSave");
         Assert.Equal("Rank cannot be negative. Reverting to saved value.\nScore cannot be empty. Reverting to saved value.\nOrder cannot be empty. Reverting to saved value.", s.Text("WarningText"));
+        // A lone minus sign is no number either.
+        s.Driver.Type("Rank/Input", "-");
+        s.Driver.Click("ViewerSave");
+        Assert.Equal(("Rank cannot be negative. Reverting to saved value.", "0"), (s.Text("WarningText"), s.Text("Rank/Input")));
         s.Driver.Click("ViewerSave");
         Assert.Equal("Nothing was changed, so nothing to save.", s.Text("WarningText"));
         s.Driver.Wait(1);

@@ -125,6 +125,11 @@ public class SearchTests
         Assert.Equal("Input cannot be empty.", s.Text("SearchFilter(Clone)/Warning"));
         Assert.Equal("AT ATE CAT EAT RATE TEA", Search(s, ("Length", "=", "-3")));
         Assert.Equal("Input cannot be negative.", s.Text("SearchFilter(Clone)/Warning"));
+        // A lone minus sign is no number either.
+        Assert.Equal("AT ATE CAT EAT RATE TEA", Search(s, ("Length", "=", "-")));
+        Assert.Equal("Input cannot be negative.", s.Text("SearchFilter(Clone)/Warning"));
+        Assert.Equal("AT ATE CAT EAT RATE TEA", Search(s, ("Length", "-", "- 3")));
+        Assert.Equal("Input cannot be negative.", s.Text("SearchFilter(Clone)/Warning"));
         Assert.Equal("ATE CAT EAT RATE TEA", Search(s, ("Length", "-", "4 3")));
         Assert.Equal(("3", "4", ""), (s.Text("Dual/Low"), s.Text("Dual/High"), s.Text("SearchFilter(Clone)/Warning")));
         Assert.Empty(Debug.exceptions);

@@ -42,7 +42,7 @@ public class DBManager : App
     private GUIObject backButton;
 
     private Wordbank bank;
-    private string wordPath;
+    private string wordPath = "";
     private string defPath;
     private string tagPath;
     private string orderPath;
@@ -374,7 +374,7 @@ public class DBManager : App
         {
             try
             {
-                StreamReader reader = File.OpenText(settingsFilepath);
+                using StreamReader reader = File.OpenText(settingsFilepath);
 
                 int headerCount = int.Parse(reader.ReadLine());
                 for (int i = 0; i < headerCount; i++)
@@ -392,9 +392,10 @@ public class DBManager : App
 
                 reader.Close();
             }
-            catch
+            catch (Exception e)
             {
-                return;
+                //What was read stays, and the buttons below show it
+                Debug.Log("The settings file could not be read: " + e.Message);
             }
         }
         SyncSettings();
@@ -1266,6 +1267,7 @@ public class DBManager : App
             fullWordList.AddRange(viewingList);
         }
         RemoveDBProgress();
+        lastSortUsed = -1;
         viewIndStart = 0;
         viewIndEnd = viewAmount + viewIndStart;
         if (viewIndEnd > fullWordList.Count)

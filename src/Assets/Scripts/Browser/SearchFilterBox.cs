@@ -85,10 +85,8 @@ public class SearchFilterBox : MonoBehaviour
                 return false;
             }
 
-            int left = int.Parse(dualInputLeft.text);
-            int right = int.Parse(dualInputRight.text);
-
-            if (left < 0 || right < 0)
+            int left, right;
+            if (!int.TryParse(dualInputLeft.text, out left) || !int.TryParse(dualInputRight.text, out right) || left < 0 || right < 0)
             {
                 warningText.SetText(negativeMessage);
                 return false;
@@ -116,8 +114,8 @@ public class SearchFilterBox : MonoBehaviour
 
             if (singleInput.contentType == TMP_InputField.ContentType.IntegerNumber)
             {
-                int num = int.Parse(singleInput.text);
-                if (num < 0)
+                int num;
+                if (!int.TryParse(singleInput.text, out num) || num < 0)
                 {
                     warningText.SetText(negativeMessage);
                     return false;

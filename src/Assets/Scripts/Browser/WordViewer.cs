@@ -164,8 +164,7 @@ public class WordViewer : App
         inputValue = rankInput.text;
         if (inputValue.Length > 0)
         {
-            temp = int.Parse(inputValue);
-            if (temp >= 0)
+            if (int.TryParse(inputValue, out temp) && temp >= 0)
             {
                 if (displayedWord.rank != temp)
                 {
@@ -188,8 +187,7 @@ public class WordViewer : App
         inputValue = scoreInput.text;
         if (inputValue.Length > 0)
         {
-            temp = int.Parse(inputValue);
-            if (temp >= 0)
+            if (int.TryParse(inputValue, out temp) && temp >= 0)
             {
                 if (displayedWord.score != temp)
                 {
@@ -226,8 +224,7 @@ public class WordViewer : App
         inputValue = orderInput.text;
         if (inputValue.Length > 0)
         {
-            temp = int.Parse(inputValue);
-            if (temp >= 0)
+            if (int.TryParse(inputValue, out temp) && temp >= 0)
             {
                 if (displayedWord.order != temp)
                 {
