@@ -183,11 +183,54 @@ public class ListboxTests
         s.Driver.Type("correct_rank", "");
         s.Driver.Type("wrong_wrong", "-3");
         s.Driver.Type("RankBar(Clone)/Score[4]", "-1");
+        s.Driver.Type("score_score", "-");
+        s.Driver.Type("RankBar(Clone)/Score[2]", "-");
         s.Driver.Click("SettingsSave");
         s.Driver.Wait(1);
         Assert.StartsWith("Please make sure all inputs are filled in and are >= 0.", s.Text("SettingsParent/Warning"));
         Assert.Equal(("1", "1", "168"), (s.Text("correct_rank"), s.Text("wrong_wrong"), s.Text("RankBar(Clone)/Score[4]")));
+        Assert.Equal(("1", "120"), (s.Text("score_score"), s.Text("RankBar(Clone)/Score[2]")));
         Assert.Equal(saved, File.ReadAllLines(s.Data("Listboxes", "Box.txt")));
+        Assert.Empty(Debug.exceptions);
+    }
+
+    [Fact]
+    public void AddQuickAndSettingsDropAListboxWhoseFileIsGoneAndNoOther()
+    {
+        using Session s = new Session();
+        s.Start();
+        s.CreateDatabase("Words", "CAT");
+        s.Driver.Click("DBBar(Clone)/View");
+        foreach (string name in new[] { "Aa", "Bb", "Cc" })
+        {
+            SaveListbox(s, name);
+            s.Driver.Click("ButtonParent/Back");
+        }
+        // After a restart no listbox is loaded; each file goes while the app runs.
+        s.Start();
+        Load(s);
+        View(s);
+        s.Driver.Click("ListboxButton");
+        File.Delete(s.Data("Listboxes", "Aa.txt"));
+        SelectBar(s, "Aa");
+        s.Driver.Click("Selection/Add");
+        s.Driver.Wait(1);
+        Assert.Equal(new[] { "Bb", "Cc" }, BarNames(s).OrderBy(n => n));
+        Assert.Equal("The filepath of this listbox does not seem to exist anymore. Removing it from the list", s.Text("ButtonParent/Warning"));
+
+        File.Delete(s.Data("Listboxes", "Bb.txt"));
+        SelectBar(s, "Bb");
+        s.Driver.Click("Selection/Quick");
+        s.Driver.Wait(1);
+        Assert.False(s.Shows("Quizzer"));
+        Assert.Equal(new[] { "Cc" }, BarNames(s));
+
+        File.Delete(s.Data("Listboxes", "Cc.txt"));
+        SelectBar(s, "Cc");
+        s.Driver.Click("Selection/Settings");
+        s.Driver.Wait(1);
+        Assert.True(s.Shows("ListboxParent"));
+        Assert.Empty(BarNames(s));
         Assert.Empty(Debug.exceptions);
     }
 

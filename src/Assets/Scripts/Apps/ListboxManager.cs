@@ -307,6 +307,12 @@ public class ListboxManager : App
         {
             yield return LoadListboxCRT(activeListbox);
         }
+        //A listbox whose file is gone was removed by the load; the list shows the warning
+        if (activeListbox == null)
+        {
+            ShowListboxView(true);
+            yield break;
+        }
 
         correct_correct.text = activeListbox.correctAnswers.ToString();
         correct_rank.text = activeListbox.correctRank.ToString();
@@ -558,9 +564,7 @@ public class ListboxManager : App
             }
             else
             {
-                ranks[i] = int.Parse(rankBarInputs[i].text);
-
-                if (ranks[i] < 0)
+                if (!int.TryParse(rankBarInputs[i].text, out ranks[i]) || ranks[i] < 0)
                 {
                     wrong = true;
                     rankBarInputs[i].text = activeListbox.ranks[i].ToString();
@@ -579,9 +583,7 @@ public class ListboxManager : App
             }
             else
             {
-                settingsOut[i] = int.Parse(settingsInputs[i].text);
-
-                if(settingsOut[i] < 0)
+                if(!int.TryParse(settingsInputs[i].text, out settingsOut[i]) || settingsOut[i] < 0)
                 {
                     wrong = true;
                     SyncSettings(settingsInputs[i]);
@@ -675,7 +677,7 @@ public class ListboxManager : App
         {
             yield return LoadListboxCRT(listbox);
         }
-        if (listbox != null)
+        if (listbox.loaded)
         {
             wordCrow.SetActiveListbox(listbox);
             wordCrow.QuickQuiz();
@@ -691,7 +693,7 @@ public class ListboxManager : App
         {
             yield return LoadListboxCRT(listbox);
         }
-        if(listbox != null)
+        if(listbox.loaded)
         {
             wordCrow.SetActiveListbox(listbox);
             wordCrow.OpenApp(WordCrow.QUIZ_SETTINGS);
@@ -853,7 +855,7 @@ public class ListboxManager : App
         {
             yield return LoadListboxCRT(list);
         }
-        if(list != null)
+        if(list.loaded)
         {
             wordCrow.ViewListbox(list);
             ShutdownCall();
@@ -914,7 +916,7 @@ public class ListboxManager : App
             yield return LoadListboxCRT(box);
         }
 
-        if (box != null)
+        if (box.loaded)
         {
             int large = 1000;
             int count = words.Count;
