@@ -36,6 +36,7 @@ public class QuizTests
         Assert.True(s.Shows("QuizSettings"));
         s.Driver.Type("NumQuestions", "2");
         s.Driver.Type("TotalTime", "1");
+        s.Driver.Type("AnswerTime", "-");
         s.Driver.Click("DiffOpt/NumberHidden");
         s.Driver.Click("DiffOpt/Hints");
         s.Driver.Click("DiffOpt/Mark");
@@ -154,6 +155,28 @@ public class QuizTests
             Word word = new Word(line);
             Assert.Equal((2, 2, 0, 2, 144), (word.quizzed, word.correct, word.wrong, word.rank, word.score));
         }
+        Assert.Empty(Debug.exceptions);
+    }
+
+    [Fact]
+    public void AKeyTakesOnlyTheTilesOfTheRackShown()
+    {
+        using Session s = new Session();
+        s.Start();
+        s.CreateDatabase("Two", "SEAT", "AT");
+        s.Driver.Click("DBBar(Clone)/Quick");
+        // After a first round the rack has four tiles; the last two stay hidden behind the rack AT.
+        AnswerAll(s, new[] { "SEAT", "AT" });
+        s.Driver.Click("QuizComplete/Repeat");
+        s.WaitFor(() => s.Shows("RackArea/DragTile(Clone)"));
+        if (Rack(s) != "AT")
+        {
+            Press(s, "SEAT");
+            s.WaitFor(() => Rack(s) == "AT", 3);
+        }
+        s.Driver.Click("RecallButton");
+        Press(s, "TT");
+        Assert.Equal("T", s.Text("AnswerArea/Text"));
         Assert.Empty(Debug.exceptions);
     }
 

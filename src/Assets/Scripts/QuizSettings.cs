@@ -586,7 +586,7 @@ public class QuizSettings : App {
 		int ret = def;
 
 		if (str != null && str.Length > 0) {
-			ret = int.Parse(str);
+			if (!int.TryParse(str, out ret)) ret = def;
 			if (ret < 0) ret = def;
 		}
 

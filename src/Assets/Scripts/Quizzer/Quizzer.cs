@@ -1013,7 +1013,7 @@ public class Quizzer : App
             char c = Utility.KeyCodeToLetterChar(code);
             if(c >= 'A' && c <= 'Z'){
                 for(int i = 0; i < tiles.Count; i++){
-                    if(tiles[i].letter[0] == c && !tiles[i].selected){
+                    if(tiles[i].letter[0] == c && !tiles[i].selected && tiles[i].gameObject.activeSelf){
                         TileDown(tiles[i]);
                         break;
                     }
