@@ -75,6 +75,7 @@ public class ClockTests
         s.Driver.Type("LeftIncrement", "-3");
         s.Driver.Type("LeftTime", "0");
         s.Driver.Type("RightTime", "");
+        s.Driver.Type("RightIncrement", "-");
         s.Driver.Type("RightOvertimeSeconds", "0");
         Assert.Equal(new[] { "25", "25", "0", "0", "10", "60", "10", "0" }, Settings(s));
 

@@ -406,9 +406,8 @@ public class DigitalClock : App
         for(int i = 0; i < settingsInputs.Length; i++)
         {
             string s = settingsInputs[i].text;
-            if(s.Length > 0)
+            if(float.TryParse(s, out float val))
             {
-                float val = float.Parse(s);
                 if(val < 0)
                 {
                     if(i == LEFT_PENALTY || i == RIGHT_PENALTY)
@@ -480,7 +479,7 @@ public class DigitalClock : App
         {
             try
             {
-                StreamReader reader = File.OpenText(settingsFilepath);
+                using StreamReader reader = File.OpenText(settingsFilepath);
                 for(int i = 0; i < NUM_SETTINGS; i++)
                 {
                     string line = reader.ReadLine();
