@@ -126,6 +126,15 @@ public class ToolsTests
         s.Driver.Click("ClearButton");
         Assert.All(fields, field => Assert.Equal("", s.Text(field)));
         Assert.Equal("", Row(s, "LeftBoxes", 1)[1]);
+
+        // With every row deleted, the add buttons move up to the top of the sheet.
+        s.Driver.Click("DeleteRowButton");
+        while (s.Shows("NumberBox(Clone)/Delete"))
+        {
+            s.Driver.Click("NumberBox(Clone)/Delete");
+        }
+        Assert.Empty(Numbers(s));
+        Assert.Equal(Vector2.zero, ((RectTransform)s.Driver.Find("NumberBoxAdd").transform).anchoredPosition);
         Assert.Empty(Debug.exceptions);
     }
 

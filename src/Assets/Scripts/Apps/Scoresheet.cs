@@ -329,13 +329,13 @@ public class Scoresheet : App
             rightBox.rects[0].anchoredPosition = new Vector2(0, curPosition);
 
             numberBox.rects[0].anchoredPosition = new Vector2(0, curPosition);
-
-            //Update add box positions
-            curPosition -= moveBoxHeight;
-            moveBoxAddLeft.rects[0].anchoredPosition = new Vector2(0, curPosition);
-            moveBoxAddRight.rects[0].anchoredPosition = new Vector2(0, curPosition);
-            numberBoxAdd.rects[0].anchoredPosition = new Vector2(0, curPosition);
         }
+
+        //Update add box positions
+        curPosition = -NUMBER_ROWS * moveBoxHeight;
+        moveBoxAddLeft.rects[0].anchoredPosition = new Vector2(0, curPosition);
+        moveBoxAddRight.rects[0].anchoredPosition = new Vector2(0, curPosition);
+        numberBoxAdd.rects[0].anchoredPosition = new Vector2(0, curPosition);
 
         //Resize content Y
         Vector2 delta = combinedScrollContent.sizeDelta;
