@@ -58,6 +58,7 @@ public class Alphagram
         alpha = split[0];
         string[] worddata = split[1].Split('*');
         words.Clear();
+        wordIndices.Clear();
         for (int i = 0; i < worddata.Length; i += 2)
         {
             words.Add(worddata[i]);

@@ -513,7 +513,7 @@ public class Board {
 
         for (int i = 0; i < width; i++) {
             for (int j = 0; j < height; j++) {
-                squares[i, j] = new BoardSquareInfo(list[ind]);
+                squares[i, j].LoadString(list[ind]);
                 ind++;
             }
         }

@@ -115,8 +115,7 @@ public class TileInfoBox
 
 		if (amountInput.text.Length > 0)
 		{
-			inVal = int.Parse(amountInput.text);
-			if (inVal > 0)
+			if (int.TryParse(amountInput.text, out inVal) && inVal > 0)
 				tileInfo.amount = inVal;
 			else
 				amountInput.text = tileInfo.amount.ToString();
@@ -133,9 +132,8 @@ public class TileInfoBox
 		else
 			letterInput.text = tileInfo.letters;
 
-		if (valueInput.text.Length > 0)
+		if (int.TryParse(valueInput.text, out inVal))
 		{
-			inVal = int.Parse(valueInput.text);
 			tileInfo.value = inVal;
 		}
 		else

@@ -89,7 +89,10 @@ public class Dragger : MonoBehaviour
                         dragging.rect.SetParent(squareMouseover.rect, false);
                         dragging.rect.sizeDelta = tileSize;
                         dragging.rect.anchoredPosition = Vector2.zero;
-                        placedTiles.Add(dragging);
+                        if (!placedTiles.Contains(dragging))
+                        {
+                            placedTiles.Add(dragging);
+                        }
                         canplace = true;
                         squareMouseover.tile = dragging;
                         dragging.square = squareMouseover;
